@@ -1,0 +1,56 @@
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	using Plugins = BelveNex.Plugins;
+	using Runtime = BelveNex.Plugins.Runtime;
+	using Activities = BelveNex.Plugins.Excel.Activities;
+	using Binders = BelveNex.Plugins.Excel.Binders;
+	using Actions = BelveNex.Plugins.Excel.Actions;
+	using ExcelClient = BelveNex.Plugins.Excel.ExcelClient;
+	using OpenXmlExcel = BelveNex.Plugins.OpenXmlExcel;
+	using Helpers = BelveNex.Plugins.Helpers;
+	using Types = BelveNex.Plugins.Types;
+
+	[Runtime.ActivityRuntime(Executes = typeof(Activities.ExcelNative.AddHyperlinkActivity))]
+	public class AddHyperlinkRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(Runtime.ExecuteArgs args)
+		{
+			var sessionName = args.SessionName;
+			var binderContent = (Binders.ExcelNative.AddHyperlinkBinder)args.Binder;
+			ExcelClient.ExcelNativeClient excelClient = null;
+			var isActiveSheet = false;
+
+			if (binderContent.TypeWorksheet == Actions.WorksheetType.ActiveWorksheet)
+			{
+				isActiveSheet = true;
+			}
+
+			var worksheet = binderContent.Worksheet;
+			if (binderContent.ResourceTypeConnection == Actions.ResourceTypeConnection.ExcelObject)
+				excelClient = GetExcelBaseClient(binderContent);
+			else
+				excelClient = GetSession(sessionName) as ExcelClient.ExcelNativeClient;
+
+			Progress = 60;
+			Log(Resources.Plugins.Excel.R.ActivityAddHyperlink, binderContent.RURL);
+			if (binderContent.CellTypeMode == Actions.CellTypeMini.Reference)
+			{
+				excelClient.AddHyperlink(binderContent.RResultCellReference, binderContent.RURL, binderContent.RTextDisplay, binderContent.TextTooltipDisplay, worksheet, isActiveSheet);
+			}
+			else
+			{
+				var row = binderContent.RResultCellRow;
+				var column = binderContent.RResultCellColumn;
+				var resultCellRef = excelClient.GetCellReference(row, column);
+				excelClient.AddHyperlink(resultCellRef, binderContent.RURL, binderContent.RTextDisplay, binderContent.TextTooltipDisplay, worksheet, isActiveSheet);
+			}
+			PumpMessages();
+			if (binderContent.ResourceTypeConnection == Actions.ResourceTypeConnection.ExcelObject)
+				CloseExcelClientBase(excelClient, binderContent);
+
+			Progress = 90;
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Plugins.Types;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(CopyWorksheetNativeActivity))]
+	public class CopyWorksheetNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			CopyWorksheetNativeBinder copyWorksheetNativeBinder = (CopyWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			if (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			Log(R.ActivityCopyworksheet, new object[2]
+			{
+				copyWorksheetNativeBinder.RWorkbookSheetSource,
+				copyWorksheetNativeBinder.RWorkbookSheetDestination
+			});
+			excelNativeClient.CopyWorksheet(copyWorksheetNativeBinder.CopyWorkSheetType, copyWorksheetNativeBinder.SourceWorkbook, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);
+			PumpMessages();
+			if (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder);
+			}
+			base.Progress = 90;
+		}
+	}
+}

@@ -1,0 +1,100 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(GetActiveCellNativeActivity))]
+	public class GetActiveCellNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			GetActiveCellNativeBinder getActiveCellNativeBinder = (GetActiveCellNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			bool isTemp = false;
+			if (getActiveCellNativeBinder.TypeWorksheet == WorksheetType.Temp)
+			{
+				isTemp = true;
+			}
+			string worksheet = getActiveCellNativeBinder.Worksheet;
+			switch (getActiveCellNativeBinder.CellTypeMode)
+			{
+			case CellType.Reference:
+				ValidateVariable(getActiveCellNativeBinder.RResultCellReference);
+				break;
+			case CellType.Position:
+				ValidateVariable(getActiveCellNativeBinder.RResultCellRow);
+				ValidateVariable(getActiveCellNativeBinder.RResultCellColumn);
+				break;
+			case CellType.Reference_Range:
+				ValidateVariable(getActiveCellNativeBinder.RResultCellLeft);
+				ValidateVariable(getActiveCellNativeBinder.RResultCellRight);
+				break;
+			case CellType.Position_Range:
+				ValidateVariable(getActiveCellNativeBinder.RResultCellLeftRow);
+				ValidateVariable(getActiveCellNativeBinder.RResultCellLeftColumn);
+				ValidateVariable(getActiveCellNativeBinder.RResultCellRightRow);
+				ValidateVariable(getActiveCellNativeBinder.RResultCellRightColumn);
+				break;
+			}
+			if (((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			switch (getActiveCellNativeBinder.CellTypeMode)
+			{
+			case CellType.Reference:
+				Log(R.ActivityGetActivatCellReference, new object[1] { getActiveCellNativeBinder.RResultCellReference });
+				UpdateVariable(getActiveCellNativeBinder.RResultCellReference, excelNativeClient.GetActivateCellByReference(worksheet, isTemp));
+				break;
+			case CellType.Position:
+				Log(R.ActivityGetActivatCellPosition, new object[2]
+				{
+					getActiveCellNativeBinder.RResultCellRow,
+					getActiveCellNativeBinder.RResultCellColumn
+				});
+				UpdateVariable(getActiveCellNativeBinder.RResultCellRow, excelNativeClient.GetActivateCellRowByPosition(worksheet, isTemp));
+				UpdateVariable(getActiveCellNativeBinder.RResultCellColumn, excelNativeClient.GetActivateCellColumnByPosition(worksheet, isTemp));
+				break;
+			case CellType.Reference_Range:
+				Log(R.ActivityGetActivatRangeReference, new object[2]
+				{
+					getActiveCellNativeBinder.RResultCellLeft,
+					getActiveCellNativeBinder.RResultCellRight
+				});
+				UpdateVariable(getActiveCellNativeBinder.RResultCellLeft, excelNativeClient.GetActivateUpplerLeftCellByReference(worksheet, isTemp));
+				UpdateVariable(getActiveCellNativeBinder.RResultCellRight, excelNativeClient.GetActivateLowerRightCellByReference(worksheet, isTemp));
+				break;
+			case CellType.Position_Range:
+				Log(R.ActivityGetActivatRangePosition, new object[4]
+				{
+					getActiveCellNativeBinder.RResultCellLeftRow,
+					getActiveCellNativeBinder.RResultCellLeftColumn,
+					getActiveCellNativeBinder.RResultCellRightRow,
+					getActiveCellNativeBinder.RResultCellRightColumn
+				});
+				UpdateVariable(getActiveCellNativeBinder.RResultCellLeftRow, excelNativeClient.GetActivateUpplerLeftCellRowByPosition(worksheet, isTemp));
+				UpdateVariable(getActiveCellNativeBinder.RResultCellLeftColumn, excelNativeClient.GetActivateUpplerLeftCellColumnByPosition(worksheet, isTemp));
+				UpdateVariable(getActiveCellNativeBinder.RResultCellRightRow, excelNativeClient.GetActivateLowerRightCellRowByPosition(worksheet, isTemp));
+				UpdateVariable(getActiveCellNativeBinder.RResultCellRightColumn, excelNativeClient.GetActivateLowerRightCellColumnByPosition(worksheet, isTemp));
+				break;
+			}
+			if (((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)getActiveCellNativeBinder);
+			}
+			base.Progress = 90;
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Plugins.Types;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(HideUnhideWorksheetNativeActivity))]
+	public class HideUnHideWorksheetNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			HideUnhideWorksheetNativeBinder hideUnhideWorksheetNativeBinder = (HideUnhideWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			if (((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			bool flag = true;
+			if (hideUnhideWorksheetNativeBinder.Action == HideUnHideAction.Hide)
+			{
+				flag = true;
+				Log(R.ActivityHideworksheet, new object[1] { hideUnhideWorksheetNativeBinder.RWorkbookSheet });
+				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
+			}
+			else
+			{
+				flag = false;
+				Log(R.ActivityUnHideworksheet, new object[1] { hideUnhideWorksheetNativeBinder.RWorkbookSheet });
+				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
+			}
+			PumpMessages();
+			if (((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder);
+			}
+			base.Progress = 90;
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Plugins.Types;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+using System.Data;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(ListWorksheetNativeActivity))]
+	public class ListWorksheetNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			ListWorksheetNativeBinder listWorksheetNativeBinder = (ListWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			if (((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			string rDataset = listWorksheetNativeBinder.RDataset;
+			Log(R.ActivityListworksheet, new object[1] { rDataset });
+			BelveNex.Plugins.Types.DataSet dataSet = new BelveNex.Plugins.Types.DataSet(new string[4] { "WorksheetName", "WorksheetIndex", "IsActive", "IsVisible" });
+			dataSet = excelNativeClient.ListWorksheetinformation();
+			PumpMessages();
+			base.Progress = 70;
+			CreateDataset(rDataset, dataSet);
+			if (((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)listWorksheetNativeBinder);
+			}
+			base.Progress = 90;
+		}
+	}
+}

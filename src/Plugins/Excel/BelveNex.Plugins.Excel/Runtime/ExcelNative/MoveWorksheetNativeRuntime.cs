@@ -1,0 +1,44 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Plugins.Types;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(MoveWorksheetNativeActivity))]
+	public class MoveWorksheetNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			MoveWorksheetNativeBinder moveWorksheetNative = (MoveWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			if (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)moveWorksheetNative);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			string text = string.Empty;
+			if (moveWorksheetNative.MoveWorkSheetType == MoveWorkSheetType.toposition)
+			{
+				text = moveWorksheetNative.RWorkbookSheetDestination;
+			}
+			excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, text);
+			PumpMessages();
+			if (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)moveWorksheetNative);
+			}
+			base.Progress = 90;
+		}
+	}
+}

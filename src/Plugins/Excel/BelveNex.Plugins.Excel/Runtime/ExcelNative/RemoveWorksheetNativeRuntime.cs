@@ -1,0 +1,40 @@
+using BelveNex.Plugins.Excel.Actions;
+using BelveNex.Plugins.Excel.Activities.ExcelNative;
+using BelveNex.Plugins.Excel.Binders.ExcelNative;
+using BelveNex.Plugins.Excel.ExcelClient;
+using BelveNex.Plugins.Runtime;
+using BelveNex.Plugins.Types;
+using BelveNex.Resources.Plugins.Excel;
+using System;
+
+namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
+{
+	[ActivityRuntime(Executes = typeof(RemoveWorksheetNativeActivity))]
+	public class RemoveWorksheetNativeRuntime : ExcelNativeRuntime
+	{
+		protected override void ExecuteStep(ExecuteArgs args)
+		{
+			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			RemoveWorksheetNativeBinder removeWorksheetNativeBinder = (RemoveWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ExcelNativeClient excelNativeClient = null;
+			if (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder);
+			}
+			else
+			{
+				object session = GetSession(sessionName);
+				excelNativeClient = (session as ExcelNativeClient);
+			}
+			base.Progress = 60;
+			Log(R.ActivityRemoveworksheet, new object[1] { removeWorksheetNativeBinder.RWorkbookSheet });
+			excelNativeClient.RemoveWorksheet(removeWorksheetNativeBinder.RWorkbookSheet);
+			PumpMessages();
+			if (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder);
+			}
+			base.Progress = 90;
+		}
+	}
+}
