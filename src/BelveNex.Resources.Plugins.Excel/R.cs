@@ -12,5 +12,29 @@ namespace BelveNex.Resources.Plugins.Excel
         public const string ActivityOpeningWorkbook = "Opening workbook {0}";
         public const string ActivityXreatingWorkbook = "Creating workbook {0}";
         public const string ActivityClosingWorkbook = "Closing workbook {0}";
+        public const string ActivitySetCellReference = "Setting cell {1} to \"{0}\"";
+        public const string ActivitySetCellReferenceCleareContents = "Clearing the contents of cell {0}";
+        public const string ActivitySetCellPosition = "Setting the cell at row {1}, column {2} to \"{0}\"";
+        public const string ActivitySetCellPositionClearContetns = "Clearing the contents of the cell at row {0}, column {1}";
+        public const string ActivityDatasetTocellReference = "Writing dataset {0} into cells";
+        public const string ActivitySetCellList = "Writing the list \"{0}\" from cell {1}";
+        public const string ListwritePosition = "Writing the list \"{0}\" from row {1}, column {2}";
+        public const string ActivitygetCellReference = "Reading cell {0} into variable {1}";
+        public const string ActivityGetCellPosition = "Reading the cell at row {0}, column {1} into variable {2}";
+        public const string ActivityCellToDatasetReference = "Reading cells into dataset {0}";
+        public const string ActivityActivatCellReference = "Activating cell {0}";
+        public const string ActivityActivatCellPosition = "Activating the cell at row {0}, column {1}";
+        public const string ActivityActivatRangeReference = "Selecting the range {0}:{1}";
+        public const string ActivityActivatRangePosition = "Selecting the range from row {0}, column {1} to row {2}, column {3}";
+        public const string ActivityGetActivatCellReference = "Reading the active cell into variable {0}";
+        public const string ActivityGetActivatCellPosition = "Reading the active cell's row and column into variables {0} and {1}";
+        public const string ActivityGetActivatRangeReference = "Reading the selection's corners into variables {0} and {1}";
+        public const string ActivityGetActivatRangePosition = "Reading the selection's corner rows and columns into variables {0}, {1}, {2} and {3}";
+        public const string ActivityInsetcell = "Inserting a cell at {0}";
+        public const string ActivityInsetcellPosition = "Inserting a cell at row {0}, column {1}";
+        public const string ActivitySearchAll = "Searching all worksheets for \"{0}\"";
+        public const string ActivitySearchActive = "Searching the active worksheet for \"{0}\"";
+        public const string ActivitySearchText = "Searching worksheet {1} for \"{0}\"";
+        public const string ActivityAddHyperlink = "Adding the hyperlink {0}";
     }
 }

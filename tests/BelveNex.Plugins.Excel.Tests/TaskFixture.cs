@@ -34,15 +34,21 @@ namespace BelveNex.Plugins.Excel.Tests
 
         public Exception Fails(string steps) => Xunit.Assert.ThrowsAny<Exception>(() => Run(steps));
 
-        /// <summary>Writes an .xlsx file with the given cells of its first sheet (optionally encrypted).</summary>
+        /// <summary>
+        /// Writes an .xlsx file (optionally encrypted) with the given cells, address then value;
+        /// "Name!" before an address puts it on worksheet Name, added after Sheet1.
+        /// </summary>
         public string Workbook(string name, string password = null, params string[] cells)
         {
             using (var package = new ExcelPackage())
             {
-                var sheet = package.Workbook.Worksheets.Add("Sheet1");
+                package.Workbook.Worksheets.Add("Sheet1");
                 for (var i = 0; i + 1 < cells.Length; i += 2)
                 {
-                    sheet.Cells[cells[i]].Value = cells[i + 1];
+                    var parts = cells[i].Split('!');
+                    var sheetName = parts.Length == 2 ? parts[0] : "Sheet1";
+                    var sheet = package.Workbook.Worksheets[sheetName] ?? package.Workbook.Worksheets.Add(sheetName);
+                    sheet.Cells[parts[parts.Length - 1]].Value = cells[i + 1];
                 }
                 if (password == null)
                 {

@@ -9,4 +9,40 @@ namespace BelveNex.Plugins.Excel.Activities.ExcelNative
     public class CloseWorkbookNativeActivity : Activity<CloseWorkbookNativeBinder>
     {
     }
+
+    public class SetCellNativeActivity : Activity<SetCellNativeBinder>
+    {
+    }
+
+    public class GetCellNativeActivity : Activity<GetCellNativeBinder>
+    {
+    }
+
+    public class ActivateCellNativeActivity : Activity<ActivateCellNativeBinder>
+    {
+    }
+
+    public class GetActiveCellNativeActivity : Activity<GetActiveCellNativeBinder>
+    {
+    }
+
+    public class GetCellReferenceNativeActivity : Activity<GetCellReferenceNativeBinder>
+    {
+    }
+
+    public class InsertCellActivity : Activity<InsertCellBinder>
+    {
+    }
+
+    public class DeleteCellActivity : Activity<DeleteCellBinder>
+    {
+    }
+
+    public class SearchCellValueActivity : Activity<SearchCellValueBinder>
+    {
+    }
+
+    public class AddHyperlinkActivity : Activity<AddHyperlinkBinder>
+    {
+    }
 }

@@ -1,7 +1,14 @@
 namespace BelveNex.Plugins.Excel.ExcelClient
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using System.Text;
     using BelveNex.Plugins.Excel.Actions;
+    using BelveNex.Plugins.Helpers;
     using BelveNex.Plugins.OpenXmlExcel;
+    using BelveNex.Plugins.Types;
     using OfficeOpenXml;
 
     /// <summary>Works on .xlsx and .csv workbook files itself, with no Excel.</summary>
@@ -40,6 +47,342 @@ namespace BelveNex.Plugins.Excel.ExcelClient
                 WorkbookFile.Save(package, string.IsNullOrEmpty(closing.SaveFile) ? Construct.Workbook : closing.SaveFile);
             }
             package.Dispose();
+        }
+
+        public void SetCellByReference(string value, string reference, string worksheet, bool specific, bool clear)
+        {
+            Sheet(worksheet, specific).Cells[reference].Value = clear ? null : value;
+        }
+
+        public void SetCellByPosition(string value, int row, int column, string worksheet, bool specific, bool clear)
+        {
+            SetCellByReference(value, CellReference.Of(row, column), worksheet, specific, clear);
+        }
+
+        public int GetStartRow(string cell, string worksheet, bool specific)
+        {
+            return CellReference.Row(cell);
+        }
+
+        public int GetStartColumn(string cell, string worksheet, bool specific)
+        {
+            return CellReference.Column(cell);
+        }
+
+        /// <summary>Writes the list's items from its start cell, along the row or down the column.</summary>
+        public void SetCellByListReference(ListTextConstructs list)
+        {
+            var delimiter = list.DelimiterType == DelimiterType.Custom ? list.CustomDelimiter : Delimiters[list.DelimiterType];
+            var row = list.CellTypeMini == CellTypeMini.Reference ? CellReference.Row(list.CellReference) : list.Row;
+            var column = list.CellTypeMini == CellTypeMini.Reference ? CellReference.Column(list.CellReference) : list.Column;
+            foreach (var item in list.Text.Split(new[] { delimiter }, StringSplitOptions.None))
+            {
+                SetCellByPosition(item, row, column, list.Worksheet, list.Specific, false);
+                if (list.ListTravers == ListTravers.Row)
+                {
+                    column++;
+                }
+                else
+                {
+                    row++;
+                }
+            }
+        }
+
+        public string GetCellByReference(string reference, string worksheet, bool specific, CellValueType valueType)
+        {
+            var cell = Sheet(worksheet, specific).Cells[reference];
+            return valueType == CellValueType.Text ? cell.Text : ValueText(cell.Value);
+        }
+
+        public string GetCellByPosition(int row, int column, string worksheet, bool specific, CellValueType valueType)
+        {
+            return GetCellByReference(CellReference.Of(row, column), worksheet, specific, valueType);
+        }
+
+        public string GetLastCellByReference(string worksheet, bool specific)
+        {
+            return LastCell(worksheet, specific).Address;
+        }
+
+        public string GetLastCellRowByPosition(string worksheet, bool specific)
+        {
+            return LastCell(worksheet, specific).Row.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public string GetLastCellColumnByPosition(string worksheet, bool specific)
+        {
+            return LastCell(worksheet, specific).Column.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The row and the column of a cell reference, as text.</summary>
+        public List<string> GetCellRowColumFromRange(string reference)
+        {
+            return new List<string> { CellReference.Row(reference).ToString(CultureInfo.InvariantCulture), CellReference.Column(reference).ToString(CultureInfo.InvariantCulture) };
+        }
+
+        /// <summary>The column names (letters) of a range, for a dataset without a header row.</summary>
+        public List<string> GetCellColumnByReference(string start, string end, string worksheet, bool specific)
+        {
+            return GetCellColumnByPosition(CellReference.Row(start), CellReference.Row(end), CellReference.Column(start), CellReference.Column(end), worksheet, specific);
+        }
+
+        public List<string> GetCellColumnByPosition(int startRow, int endRow, int startColumn, int endColumn, string worksheet, bool specific)
+        {
+            return Enumerable.Range(startColumn, endColumn - startColumn + 1).Select(CellReference.ColumnName).ToList();
+        }
+
+        /// <summary>Each row of the range as one delimited line, every value followed by a comma.</summary>
+        public List<string> GetCellColumnValueByPostion(int startRow, int endRow, int startColumn, int endColumn, string worksheet, bool specific)
+        {
+            var sheet = Sheet(worksheet, specific);
+            var lines = new List<string>();
+            for (var row = startRow; row <= endRow; row++)
+            {
+                var line = new StringBuilder();
+                for (var column = startColumn; column <= endColumn; column++)
+                {
+                    line.Append('"').Append(ValueText(sheet.Cells[row, column].Value).Replace("\"", "\"\"")).Append("\",");
+                }
+                lines.Add(line.ToString());
+            }
+            return lines;
+        }
+
+        /// <summary>Splits a delimited line at its commas; quoted values may hold commas and doubled quotes.</summary>
+        public string[] ParseLine(string line)
+        {
+            var values = new List<string>();
+            var value = new StringBuilder();
+            var quoted = false;
+            for (var i = 0; i < line.Length; i++)
+            {
+                if (line[i] == '"' && quoted && i + 1 < line.Length && line[i + 1] == '"')
+                {
+                    value.Append('"');
+                    i++;
+                }
+                else if (line[i] == '"')
+                {
+                    quoted = !quoted;
+                }
+                else if (line[i] == ',' && !quoted)
+                {
+                    values.Add(value.ToString());
+                    value.Clear();
+                }
+                else
+                {
+                    value.Append(line[i]);
+                }
+            }
+            values.Add(value.ToString());
+            return values.ToArray();
+        }
+
+        public DataSet GetCellColumnValueByReference(string start, string end, string worksheet, bool specific, DataSet dataSet)
+        {
+            return GetCellColumnValueByPostion(CellReference.Row(start), CellReference.Row(end), CellReference.Column(start), CellReference.Column(end), worksheet, specific, dataSet);
+        }
+
+        /// <summary>Adds the range's rows to the dataset.</summary>
+        public DataSet GetCellColumnValueByPostion(int startRow, int endRow, int startColumn, int endColumn, string worksheet, bool specific, DataSet dataSet)
+        {
+            var sheet = Sheet(worksheet, specific);
+            for (var row = startRow; row <= endRow; row++)
+            {
+                var values = Enumerable.Range(startColumn, endColumn - startColumn + 1).Select(column => ValueText(sheet.Cells[row, column].Value)).ToArray();
+                dataSet.Rows.Add(dataSet.CreateRow(values));
+            }
+            return dataSet;
+        }
+
+        public void ActivateCellByReference(string reference, string worksheet, bool specific)
+        {
+            Sheet(worksheet, specific).Select(reference);
+        }
+
+        public void ActivateCellByPosition(int row, int column, string worksheet, bool specific)
+        {
+            Sheet(worksheet, specific).Select(CellReference.Of(row, column));
+        }
+
+        public void ActivateCellByRangeReference(string upperLeft, string lowerRight, string worksheet, bool specific)
+        {
+            Sheet(worksheet, specific).Select(upperLeft + ":" + lowerRight);
+        }
+
+        public void ActivateCellByRangePoistion(int upperLeftRow, int upperLeftColumn, int lowerRightRow, int lowerRightColumn, string worksheet, bool specific)
+        {
+            Sheet(worksheet, specific).Select(CellReference.Of(upperLeftRow, upperLeftColumn) + ":" + CellReference.Of(lowerRightRow, lowerRightColumn));
+        }
+
+        public string GetActivateCellByReference(string worksheet, bool specific)
+        {
+            return Sheet(worksheet, specific).View.ActiveCell;
+        }
+
+        public int GetActivateCellRowByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Row(GetActivateCellByReference(worksheet, specific));
+        }
+
+        public int GetActivateCellColumnByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Column(GetActivateCellByReference(worksheet, specific));
+        }
+
+        public string GetActivateUpplerLeftCellByReference(string worksheet, bool specific)
+        {
+            return Selection(worksheet, specific).First();
+        }
+
+        public string GetActivateLowerRightCellByReference(string worksheet, bool specific)
+        {
+            return Selection(worksheet, specific).Last();
+        }
+
+        public int GetActivateUpplerLeftCellRowByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Row(GetActivateUpplerLeftCellByReference(worksheet, specific));
+        }
+
+        public int GetActivateUpplerLeftCellColumnByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Column(GetActivateUpplerLeftCellByReference(worksheet, specific));
+        }
+
+        public int GetActivateLowerRightCellRowByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Row(GetActivateLowerRightCellByReference(worksheet, specific));
+        }
+
+        public int GetActivateLowerRightCellColumnByPosition(string worksheet, bool specific)
+        {
+            return CellReference.Column(GetActivateLowerRightCellByReference(worksheet, specific));
+        }
+
+        public int GetCellRow(string reference)
+        {
+            return CellReference.Row(reference);
+        }
+
+        public int GetCellColumn(string reference)
+        {
+            return CellReference.Column(reference);
+        }
+
+        public string GetCellReference(int row, int column)
+        {
+            return CellReference.Of(row, column);
+        }
+
+        /// <summary>Inserts an empty cell, shifting the cells below it down or those right of it right.</summary>
+        public void InsertCell(string reference, InsertCellType type, string worksheet, bool isActiveSheet)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            int row = CellReference.Row(reference), column = CellReference.Column(reference);
+            var end = sheet.Dimension?.End ?? new ExcelCellAddress(row, column);
+            if (type == InsertCellType.ShiftDown)
+            {
+                for (var r = end.Row; r >= row; r--)
+                {
+                    Move(sheet.Cells[r, column], sheet.Cells[r + 1, column]);
+                }
+            }
+            else
+            {
+                for (var c = end.Column; c >= column; c--)
+                {
+                    Move(sheet.Cells[row, c], sheet.Cells[row, c + 1]);
+                }
+            }
+            sheet.Cells[row, column].Clear();
+        }
+
+        /// <summary>Deletes a cell, shifting the cells below it up or those right of it left.</summary>
+        public void DeleteCell(string reference, DeleteCellType type, string worksheet, bool isActiveSheet)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            int row = CellReference.Row(reference), column = CellReference.Column(reference);
+            var end = sheet.Dimension?.End ?? new ExcelCellAddress(row, column);
+            if (type == DeleteCellType.ShiftUp)
+            {
+                for (var r = row; r <= end.Row; r++)
+                {
+                    Move(sheet.Cells[r + 1, column], sheet.Cells[r, column]);
+                }
+            }
+            else
+            {
+                for (var c = column; c <= end.Column; c++)
+                {
+                    Move(sheet.Cells[row, c + 1], sheet.Cells[row, c]);
+                }
+            }
+        }
+
+        /// <summary>The cells whose text holds the searched text (any case), in all worksheets, the active one, or the named one.</summary>
+        public DataSet SerachCellValue(SearchWorkSheetType type, string worksheet, string text)
+        {
+            var results = new DataSet(new[] { "CellReference", "CellValue", "WorksheetName" });
+            var sheets = type == SearchWorkSheetType.All ? package.Workbook.Worksheets.ToList() : new List<ExcelWorksheet> { Sheet(worksheet, type == SearchWorkSheetType.Text) };
+            foreach (var sheet in sheets.Where(s => s.Dimension != null))
+            {
+                foreach (var cell in sheet.Cells[sheet.Dimension.Address].Where(c => c.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                {
+                    results.Rows.Add(results.CreateRow(new[] { cell.Address, cell.Text, sheet.Name }));
+                }
+            }
+            return results;
+        }
+
+        public void AddHyperlink(string reference, string url, string display, string tooltip, string worksheet, bool isActiveSheet)
+        {
+            var cell = Sheet(worksheet, !isActiveSheet).Cells[reference];
+            cell.Hyperlink = new ExcelHyperLink(url, UriKind.RelativeOrAbsolute) { Display = display, ToolTip = tooltip };
+            cell.Value = string.IsNullOrEmpty(display) ? url : display;
+        }
+
+        private static readonly Dictionary<DelimiterType, string> Delimiters = new Dictionary<DelimiterType, string>
+        {
+            { DelimiterType.Comma, "," },
+            { DelimiterType.Semicolon, ";" },
+            { DelimiterType.Tab, "\t" }
+        };
+
+        private ExcelWorksheet ActiveSheet => package.Workbook.Worksheets[package.Workbook.View.ActiveTab + 1];
+
+        /// <summary>The named worksheet when specific, else the active one.</summary>
+        private ExcelWorksheet Sheet(string worksheet, bool specific)
+        {
+            if (!specific)
+            {
+                return ActiveSheet;
+            }
+            return package.Workbook.Worksheets[worksheet] ?? throw new ArgumentException($"The workbook has no worksheet \"{worksheet}\".");
+        }
+
+        private ExcelCellAddress LastCell(string worksheet, bool specific)
+        {
+            return Sheet(worksheet, specific).Dimension?.End ?? new ExcelCellAddress(1, 1);
+        }
+
+        private static string ValueText(object value)
+        {
+            return Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
+        }
+
+        /// <summary>The first and last cells of the worksheet's selection.</summary>
+        private string[] Selection(string worksheet, bool specific)
+        {
+            return Sheet(worksheet, specific).View.SelectedRange.Split(' ')[0].Split(':');
+        }
+
+        private static void Move(ExcelRange from, ExcelRange to)
+        {
+            to.Clear();
+            from.Copy(to);
         }
     }
 }

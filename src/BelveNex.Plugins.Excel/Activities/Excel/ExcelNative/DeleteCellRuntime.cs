@@ -40,7 +40,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				}
 				else
 				{
-					excelClient.SetCellByReference(string.Empty, binderContent.RResultCellReference, worksheet, isActiveSheet, true);
+					excelClient.SetCellByReference(string.Empty, binderContent.RResultCellReference, worksheet, !isActiveSheet, true);
 				}
 			}
 			else
@@ -54,7 +54,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				}
 				else
 				{
-					excelClient.SetCellByReference(string.Empty, resultCellRef, worksheet, isActiveSheet, true);
+					excelClient.SetCellByReference(string.Empty, resultCellRef, worksheet, !isActiveSheet, true);
 				}
 			}
 			PumpMessages();
