@@ -36,5 +36,11 @@ namespace BelveNex.Resources.Plugins.Excel
         public const string ActivitySearchActive = "Searching the active worksheet for \"{0}\"";
         public const string ActivitySearchText = "Searching worksheet {1} for \"{0}\"";
         public const string ActivityAddHyperlink = "Adding the hyperlink {0}";
+        public const string ActivityInsertRow = "Inserting {0} rows at row {1}";
+        public const string ActivityInsertColumn = "Inserting {0} columns at column {1}";
+        public const string ActivityDeleteRow = "Deleting {0} rows from row {1}";
+        public const string ActivityDeleteColumn = "Deleting {0} columns from column {1}";
+        public const string ActivityEncrypt = "Encrypting the workbook";
+        public const string ActivityDecrypt = "Decrypting the workbook";
     }
 }

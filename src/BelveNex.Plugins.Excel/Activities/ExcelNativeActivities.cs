@@ -45,4 +45,24 @@ namespace BelveNex.Plugins.Excel.Activities.ExcelNative
     public class AddHyperlinkActivity : Activity<AddHyperlinkBinder>
     {
     }
+
+    public class InsertRowColumnActivity : Activity<InsertRowColumnBinder>
+    {
+    }
+
+    public class DeleteRowColumnActivity : Activity<DeleteRowColumnBinder>
+    {
+    }
+
+    public class AutoFitRowColumnActivity : Activity<AutoFitRowColumnBinder>
+    {
+    }
+
+    public class EncryptActivity : Activity<EncryptBinder>
+    {
+    }
+
+    public class DecryptActivity : Activity<DecryptBinder>
+    {
+    }
 }

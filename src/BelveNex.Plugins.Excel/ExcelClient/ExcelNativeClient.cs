@@ -344,6 +344,87 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             cell.Value = string.IsNullOrEmpty(display) ? url : display;
         }
 
+        public void InsertRow(int startRow, int count, string worksheet, bool isActiveSheet)
+        {
+            Sheet(worksheet, !isActiveSheet).InsertRow(startRow, count);
+        }
+
+        /// <summary>Inserts columns at a column given by its letters or its number.</summary>
+        public void InsertColumn(string startColumn, int count, string worksheet, bool isActiveSheet)
+        {
+            Sheet(worksheet, !isActiveSheet).InsertColumn(CellReference.ColumnNumber(startColumn), count);
+        }
+
+        /// <summary>Deletes the rows, or only clears their contents.</summary>
+        public void DeleteRow(int startRow, int count, string worksheet, bool isActiveSheet, bool deleteContent)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            if (!deleteContent)
+            {
+                sheet.DeleteRow(startRow, count);
+            }
+            else if (sheet.Dimension != null)
+            {
+                sheet.Cells[startRow, 1, startRow + count - 1, sheet.Dimension.End.Column].Value = null;
+            }
+        }
+
+        /// <summary>Deletes the columns (from letters or a number), or only clears their contents.</summary>
+        public void DeleteColumn(string startColumn, int count, string worksheet, bool isActiveSheet, bool deleteContent)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            var column = CellReference.ColumnNumber(startColumn);
+            if (!deleteContent)
+            {
+                sheet.DeleteColumn(column, count);
+            }
+            else if (sheet.Dimension != null)
+            {
+                sheet.Cells[1, column, sheet.Dimension.End.Row, column + count - 1].Value = null;
+            }
+        }
+
+        /// <summary>Sets each row's height to hold the most lines that one of its cells has.</summary>
+        public void AutoFitRow(int startRow, int count, string worksheet, bool isActiveSheet)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            for (var row = startRow; row < startRow + count && sheet.Dimension != null; row++)
+            {
+                var lines = sheet.Cells[row, 1, row, sheet.Dimension.End.Column].Select(cell => cell.Text.Split('\n').Length).DefaultIfEmpty(1).Max();
+                sheet.Row(row).Height = sheet.DefaultRowHeight * lines;
+            }
+        }
+
+        /// <summary>Sets the columns' widths to their contents.</summary>
+        public void AutoFitColumn(string startColumn, string count, string worksheet, bool isActiveSheet)
+        {
+            var sheet = Sheet(worksheet, !isActiveSheet);
+            var column = CellReference.ColumnNumber(startColumn);
+            if (sheet.Dimension != null)
+            {
+                sheet.Cells[1, column, sheet.Dimension.End.Row, column + int.Parse(count) - 1].AutoFitColumns();
+            }
+        }
+
+        /// <summary>Has the workbook saved encrypted with the password, with an AES key of the given length.</summary>
+        public void Encryption(EncryptionType type, int keyLength, string password, bool oldOffice)
+        {
+            package.Encryption.Algorithm = (EncryptionAlgorithm)Enum.Parse(typeof(EncryptionAlgorithm), "AES" + keyLength);
+            package.Encryption.Version = type == EncryptionType.Agile ? EncryptionVersion.Agile : EncryptionVersion.Standard;
+            package.Encryption.Password = password;
+            package.Encryption.IsEncrypted = true;
+        }
+
+        /// <summary>Has the workbook saved plain, once the password is the one it was opened with.</summary>
+        public void Decryption(string password)
+        {
+            if (package.Encryption.IsEncrypted && package.Encryption.Password != password)
+            {
+                throw new ArgumentException("The password is not the workbook's.");
+            }
+            package.Encryption.IsEncrypted = false;
+        }
+
         private static readonly Dictionary<DelimiterType, string> Delimiters = new Dictionary<DelimiterType, string>
         {
             { DelimiterType.Comma, "," },
