@@ -42,5 +42,16 @@ namespace BelveNex.Resources.Plugins.Excel
         public const string ActivityDeleteColumn = "Deleting {0} columns from column {1}";
         public const string ActivityEncrypt = "Encrypting the workbook";
         public const string ActivityDecrypt = "Decrypting the workbook";
+        public const string ActivityAddworksheet = "Adding the worksheet {0}";
+        public const string ActivityActivatworksheetIndex = "Activating worksheet number {0}";
+        public const string ActivityActivateworksheetName = "Activating the worksheet {0}";
+        public const string ActivityActiveworksheetName = "Reading the active worksheet's name into variable {0}";
+        public const string ActivityActiveworksheetIndex = "Reading the active worksheet's number into variable {0}";
+        public const string ActivityListworksheet = "Listing the worksheets into dataset {0}";
+        public const string ActivityCopyworksheet = "Copying the worksheet {0} as {1}";
+        public const string ActivityRenameworksheet = "Renaming the worksheet {0} to {1}";
+        public const string ActivityRemoveworksheet = "Removing the worksheet {0}";
+        public const string ActivityHideworksheet = "Hiding the worksheet {0}";
+        public const string ActivityUnHideworksheet = "Showing the worksheet {0}";
     }
 }

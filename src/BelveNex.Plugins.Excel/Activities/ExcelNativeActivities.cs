@@ -65,4 +65,40 @@ namespace BelveNex.Plugins.Excel.Activities.ExcelNative
     public class DecryptActivity : Activity<DecryptBinder>
     {
     }
+
+    public class AddWorksheetNativeActivity : Activity<AddWorksheetNativeBinder>
+    {
+    }
+
+    public class ActivateWorksheetNativeActivity : Activity<ActivateWorksheetNativeBinder>
+    {
+    }
+
+    public class GetActiveWorksheetNativeActivity : Activity<GetActiveWorksheetNativeBinder>
+    {
+    }
+
+    public class ListWorksheetNativeActivity : Activity<ListWorksheetNativeBinder>
+    {
+    }
+
+    public class CopyWorksheetNativeActivity : Activity<CopyWorksheetNativeBinder>
+    {
+    }
+
+    public class MoveWorksheetNativeActivity : Activity<MoveWorksheetNativeBinder>
+    {
+    }
+
+    public class RenameWorksheetNativeActivity : Activity<RenameWorksheetNativeBinder>
+    {
+    }
+
+    public class RemoveWorksheetNativeActivity : Activity<RemoveWorksheetNativeBinder>
+    {
+    }
+
+    public class HideUnhideWorksheetNativeActivity : Activity<HideUnhideWorksheetNativeBinder>
+    {
+    }
 }

@@ -425,6 +425,108 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             package.Encryption.IsEncrypted = false;
         }
 
+        /// <summary>Adds a worksheet after or before the active one, and makes it active.</summary>
+        public void AddWorksheet(string name, bool after)
+        {
+            Place(package.Workbook.Worksheets.Add(name), after);
+        }
+
+        /// <summary>Adds a copy of the template workbook's first worksheet, after or before the active one.</summary>
+        public void AddWorksheetSpecific(string name, string template, bool after)
+        {
+            using (var source = WorkbookFile.Load(template, null))
+            {
+                Place(package.Workbook.Worksheets.Add(name, source.Workbook.Worksheets[1]), after);
+            }
+        }
+
+        public void ActivateWorksheetByIndex(int index)
+        {
+            Activate(package.Workbook.Worksheets[index]);
+        }
+
+        public void ActivateWorksheetByName(string name)
+        {
+            Activate(Sheet(name, true));
+        }
+
+        public string GetActiveWorksheetName()
+        {
+            return ActiveSheet.Name;
+        }
+
+        /// <summary>The active worksheet's position, from 1.</summary>
+        public int GetActiveWorksheetIndex()
+        {
+            return package.Workbook.View.ActiveTab + 1;
+        }
+
+        public DataSet ListWorksheetinformation()
+        {
+            var list = new DataSet(new[] { "WorksheetName", "WorksheetIndex", "IsActive", "IsVisible" });
+            var sheets = package.Workbook.Worksheets.ToList();
+            foreach (var sheet in sheets)
+            {
+                var index = sheets.IndexOf(sheet);
+                list.Rows.Add(list.CreateRow(new[] { sheet.Name, (index + 1).ToString(CultureInfo.InvariantCulture), (index == package.Workbook.View.ActiveTab).ToString(), (sheet.Hidden == eWorkSheetHidden.Visible).ToString() }));
+            }
+            return list;
+        }
+
+        /// <summary>Copies a worksheet of this workbook, or of the source workbook, under the destination name.</summary>
+        public void CopyWorksheet(CopyWorkSheetType type, string sourceWorkbook, string source, string destination)
+        {
+            if (type == CopyWorkSheetType.SameWorkbook)
+            {
+                package.Workbook.Worksheets.Add(destination, Sheet(source, true));
+                return;
+            }
+            using (var other = WorkbookFile.Load(sourceWorkbook, null))
+            {
+                package.Workbook.Worksheets.Add(destination, other.Workbook.Worksheets[source] ?? throw new ArgumentException($"The source workbook has no worksheet \"{source}\"."));
+            }
+        }
+
+        /// <summary>Moves a worksheet to the start, to the end, or to the destination worksheet's place.</summary>
+        public void MoveWorksheet(string source, MoveWorkSheetType type, string destination)
+        {
+            var sheets = package.Workbook.Worksheets;
+            KeepingActive(() =>
+            {
+                if (type == MoveWorkSheetType.tostart)
+                {
+                    sheets.MoveToStart(Sheet(source, true).Name);
+                }
+                else if (type == MoveWorkSheetType.toend)
+                {
+                    sheets.MoveToEnd(Sheet(source, true).Name);
+                }
+                else if (Position(Sheet(source, true)) < Position(Sheet(destination, true)))
+                {
+                    sheets.MoveAfter(source, destination);
+                }
+                else
+                {
+                    sheets.MoveBefore(source, destination);
+                }
+            });
+        }
+
+        public void RenameWorksheet(string name, string newName)
+        {
+            Sheet(name, true).Name = newName;
+        }
+
+        public void RemoveWorksheet(string name)
+        {
+            KeepingActive(() => package.Workbook.Worksheets.Delete(Sheet(name, true)));
+        }
+
+        public void HideUnHideWorksheet(string name, bool hide)
+        {
+            Sheet(name, true).Hidden = hide ? eWorkSheetHidden.Hidden : eWorkSheetHidden.Visible;
+        }
+
         private static readonly Dictionary<DelimiterType, string> Delimiters = new Dictionary<DelimiterType, string>
         {
             { DelimiterType.Comma, "," },
@@ -442,6 +544,43 @@ namespace BelveNex.Plugins.Excel.ExcelClient
                 return ActiveSheet;
             }
             return package.Workbook.Worksheets[worksheet] ?? throw new ArgumentException($"The workbook has no worksheet \"{worksheet}\".");
+        }
+
+        private int Position(ExcelWorksheet sheet)
+        {
+            return package.Workbook.Worksheets.ToList().IndexOf(sheet);
+        }
+
+        /// <summary>Makes the worksheet the active one, and the only selected tab.</summary>
+        private void Activate(ExcelWorksheet sheet)
+        {
+            foreach (var other in package.Workbook.Worksheets)
+            {
+                other.View.TabSelected = other == sheet;
+            }
+            package.Workbook.View.ActiveTab = Position(sheet);
+        }
+
+        private void Place(ExcelWorksheet added, bool after)
+        {
+            var active = ActiveSheet;
+            if (after)
+            {
+                package.Workbook.Worksheets.MoveAfter(added.Name, active.Name);
+            }
+            else
+            {
+                package.Workbook.Worksheets.MoveBefore(added.Name, active.Name);
+            }
+            Activate(added);
+        }
+
+        /// <summary>Runs a change of the worksheets' order; the active worksheet stays so, or the first one is when it went.</summary>
+        private void KeepingActive(Action change)
+        {
+            var active = ActiveSheet;
+            change();
+            Activate(Position(active) >= 0 ? active : package.Workbook.Worksheets[1]);
         }
 
         private ExcelCellAddress LastCell(string worksheet, bool specific)
