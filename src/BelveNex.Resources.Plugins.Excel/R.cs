@@ -53,5 +53,7 @@ namespace BelveNex.Resources.Plugins.Excel
         public const string ActivityRemoveworksheet = "Removing the worksheet {0}";
         public const string ActivityHideworksheet = "Hiding the worksheet {0}";
         public const string ActivityUnHideworksheet = "Showing the worksheet {0}";
+        public const string ActivityAddchart = "Adding the chart sheet {0}";
+        public const string ActivityActivatmacro = "Running the macro {0}";
     }
 }

@@ -57,7 +57,14 @@ namespace Microsoft.Office.Interop.Excel
             this.owner = owner;
             Package = package;
             FullName = fullName;
+            Worksheets = new Sheets(package.Workbook);
         }
+
+        public Sheets Worksheets { get; }
+
+        public Sheets Sheets => Worksheets;
+
+        public Worksheet ActiveSheet => Worksheets[Package.Workbook.View.ActiveTab + 1];
 
         public string FullName { get; private set; }
 

@@ -72,21 +72,7 @@ namespace BelveNex.Plugins.Excel.ExcelClient
         /// <summary>Writes the list's items from its start cell, along the row or down the column.</summary>
         public void SetCellByListReference(ListTextConstructs list)
         {
-            var delimiter = list.DelimiterType == DelimiterType.Custom ? list.CustomDelimiter : Delimiters[list.DelimiterType];
-            var row = list.CellTypeMini == CellTypeMini.Reference ? CellReference.Row(list.CellReference) : list.Row;
-            var column = list.CellTypeMini == CellTypeMini.Reference ? CellReference.Column(list.CellReference) : list.Column;
-            foreach (var item in list.Text.Split(new[] { delimiter }, StringSplitOptions.None))
-            {
-                SetCellByPosition(item, row, column, list.Worksheet, list.Specific, false);
-                if (list.ListTravers == ListTravers.Row)
-                {
-                    column++;
-                }
-                else
-                {
-                    row++;
-                }
-            }
+            ListText.Write(list, (item, row, column) => SetCellByPosition(item, row, column, list.Worksheet, list.Specific, false));
         }
 
         public string GetCellByReference(string reference, string worksheet, bool specific, CellValueType valueType)
@@ -526,13 +512,6 @@ namespace BelveNex.Plugins.Excel.ExcelClient
         {
             Sheet(name, true).Hidden = hide ? eWorkSheetHidden.Hidden : eWorkSheetHidden.Visible;
         }
-
-        private static readonly Dictionary<DelimiterType, string> Delimiters = new Dictionary<DelimiterType, string>
-        {
-            { DelimiterType.Comma, "," },
-            { DelimiterType.Semicolon, ";" },
-            { DelimiterType.Tab, "\t" }
-        };
 
         private ExcelWorksheet ActiveSheet => package.Workbook.Worksheets[package.Workbook.View.ActiveTab + 1];
 
