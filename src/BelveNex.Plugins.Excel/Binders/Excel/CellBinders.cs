@@ -31,43 +31,9 @@ namespace BelveNex.Plugins.Excel.Binders.Excel
     }
 
     /// <summary>A range of cells read into a dataset, from a start cell to an end cell.</summary>
-    public class CellsToDatasetBinder : SessionBinder
+    public class CellsToDatasetBinder : NativeRangeBinder<CellTypeMini>
     {
-        public WorksheetType TypeWorksheet { get; set; }
-
-        public string Worksheet { get; set; }
-
         public string RWorksheet => Text(Worksheet);
-
-        public string Dataset { get; set; }
-
-        public string RDataset => Text(Dataset);
-
-        public CellTypeMini CellTypeMode { get; set; }
-
-        public string ResultStartCell { get; set; }
-
-        public string RResultStartCell => Text(ResultStartCell);
-
-        public string ResultEndCell { get; set; }
-
-        public string RResultEndCell => Text(ResultEndCell);
-
-        public string ResultStartRow { get; set; }
-
-        public int RResultStartRow => Number(ResultStartRow);
-
-        public string ResultEndRow { get; set; }
-
-        public int RResultEndRow => Number(ResultEndRow);
-
-        public string ResultStartColumn { get; set; }
-
-        public int RResultStartColumn => Number(ResultStartColumn);
-
-        public string ResultEndColumn { get; set; }
-
-        public int RResultEndColumn => Number(ResultEndColumn);
     }
 
     /// <summary>A host dataset written into cells from a start cell, with its column names first when ColumnName.</summary>

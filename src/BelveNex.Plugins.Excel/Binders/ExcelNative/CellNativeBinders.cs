@@ -2,14 +2,17 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
 {
     using BelveNex.Plugins.Excel.Actions;
 
-    /// <summary>A native step on one cell of the active or a named worksheet, by reference or position.</summary>
-    public class NativeCellBinder : ExcelNativeSessionBinder
+    /// <summary>
+    /// A step on one cell of the active or a named worksheet, by reference or position;
+    /// TCellType is the kind of cell setting (CellTypeMode) that it offers.
+    /// </summary>
+    public class NativeCellBinder<TCellType> : ExcelNativeSessionBinder
     {
         public WorksheetType TypeWorksheet { get; set; }
 
         public string Worksheet { get; set; }
 
-        public CellTypeMini CellTypeMode { get; set; }
+        public TCellType CellTypeMode { get; set; }
 
         public string ResultCellReference { get; set; }
 
@@ -24,76 +27,12 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
         public int RResultCellColumn => Number(ResultCellColumn);
     }
 
-    public class SetCellNativeBinder : NativeCellBinder
+    /// <summary>A step on a range of cells, from a start cell to an end cell, and a host dataset.</summary>
+    public class NativeRangeBinder<TCellType> : NativeCellBinder<TCellType>
     {
-        public SetterType SetterType { get; set; }
-
-        public string ResultNewValue { get; set; }
-
         public string Dataset { get; set; }
 
         public string RDataset => Text(Dataset);
-
-        public bool ColumnName { get; set; }
-
-        public string ResultStartCell { get; set; }
-
-        public string RResultStartCell => Text(ResultStartCell);
-
-        public string ResultStartRow { get; set; }
-
-        public int RResultStartRow => Number(ResultStartRow);
-
-        public string ResultStartColumn { get; set; }
-
-        public int RResultStartColumn => Number(ResultStartColumn);
-
-        public string ContentText { get; set; }
-
-        public string RContentText => Text(ContentText);
-
-        public DelimiterType DelimiterType { get; set; }
-
-        public string CustomDelimiter { get; set; }
-
-        public string RCustomDelimiter => Text(CustomDelimiter);
-
-        public ListTravers ListTravers { get; set; }
-    }
-
-    public class GetCellNativeBinder : ExcelNativeSessionBinder
-    {
-        public WorksheetType TypeWorksheet { get; set; }
-
-        public string Worksheet { get; set; }
-
-        public CellType CellTypeMode { get; set; }
-
-        public CellValueType CellValueType { get; set; }
-
-        public string ResultCellReference { get; set; }
-
-        public string RResultCellReference => Text(ResultCellReference);
-
-        public string ResultCellRow { get; set; }
-
-        public int RResultCellRow => Number(ResultCellRow);
-
-        public string ResultCellColumn { get; set; }
-
-        public int RResultCellColumn => Number(ResultCellColumn);
-
-        public string ResultWorksheetVariable { get; set; }
-
-        public string RResultWorksheetVariable => Text(ResultWorksheetVariable);
-
-        public string Dataset { get; set; }
-
-        public string RDataset => Text(Dataset);
-
-        public bool LastCellAuto { get; set; }
-
-        public bool FirstRowColumn { get; set; }
 
         public string ResultStartCell { get; set; }
 
@@ -120,26 +59,42 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
         public int RResultEndColumn => Number(ResultEndColumn);
     }
 
-    public class ActivateCellNativeBinder : ExcelNativeSessionBinder
+    public class SetCellNativeBinder : NativeRangeBinder<CellTypeMini>
     {
-        public WorksheetType TypeWorksheet { get; set; }
+        public SetterType SetterType { get; set; }
 
-        public string Worksheet { get; set; }
+        public string ResultNewValue { get; set; }
 
-        public CellType CellTypeMode { get; set; }
+        public bool ColumnName { get; set; }
 
-        public string ResultCellReference { get; set; }
+        public string ContentText { get; set; }
 
-        public string RResultCellReference => Text(ResultCellReference);
+        public string RContentText => Text(ContentText);
 
-        public string ResultCellRow { get; set; }
+        public DelimiterType DelimiterType { get; set; }
 
-        public int RResultCellRow => Number(ResultCellRow);
+        public string CustomDelimiter { get; set; }
 
-        public string ResultCellColumn { get; set; }
+        public string RCustomDelimiter => Text(CustomDelimiter);
 
-        public int RResultCellColumn => Number(ResultCellColumn);
+        public ListTravers ListTravers { get; set; }
+    }
 
+    public class GetCellNativeBinder : NativeRangeBinder<CellType>
+    {
+        public CellValueType CellValueType { get; set; }
+
+        public string ResultWorksheetVariable { get; set; }
+
+        public string RResultWorksheetVariable => Text(ResultWorksheetVariable);
+
+        public bool LastCellAuto { get; set; }
+
+        public bool FirstRowColumn { get; set; }
+    }
+
+    public class ActivateCellNativeBinder : NativeCellBinder<CellType>
+    {
         public string ResultCellLeft { get; set; }
 
         public string ResultCellRight { get; set; }
@@ -209,7 +164,7 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
         public string RResultCellRightColumn => Text(ResultCellRightColumn);
     }
 
-    public class GetCellReferenceNativeBinder : NativeCellBinder
+    public class GetCellReferenceNativeBinder : NativeCellBinder<CellTypeMini>
     {
         public string ResultCellRowVariable { get; set; }
 
@@ -218,12 +173,12 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
         public string ResultCellReferenceVariable { get; set; }
     }
 
-    public class InsertCellBinder : NativeCellBinder
+    public class InsertCellBinder : NativeCellBinder<CellTypeMini>
     {
         public InsertCellType InsertCellType { get; set; }
     }
 
-    public class DeleteCellBinder : NativeCellBinder
+    public class DeleteCellBinder : NativeCellBinder<CellTypeMini>
     {
         public DeleteContentType DeleteContentType { get; set; }
 
@@ -247,7 +202,7 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
         public string RDataset => Text(Dataset);
     }
 
-    public class AddHyperlinkBinder : NativeCellBinder
+    public class AddHyperlinkBinder : NativeCellBinder<CellTypeMini>
     {
         public string URL { get; set; }
 
