@@ -1,6 +1,9 @@
 namespace BelveNex.Plugins.Helpers
 {
     using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
     using System.Text;
 
     /// <summary>A1-style cell references: "C12" is row 12, column 3.</summary>
@@ -21,6 +24,18 @@ namespace BelveNex.Plugins.Helpers
         {
             var letters = reference.Trim().Replace("$", string.Empty);
             return ColumnNumber(letters.Substring(0, letters.Length - letters.TrimStart(Letters).Length));
+        }
+
+        /// <summary>The row and the column of a cell reference, as text.</summary>
+        public static List<string> RowAndColumn(string reference)
+        {
+            return new List<string> { Row(reference).ToString(CultureInfo.InvariantCulture), Column(reference).ToString(CultureInfo.InvariantCulture) };
+        }
+
+        /// <summary>The letters of the columns from the first to the last.</summary>
+        public static List<string> ColumnNames(int firstColumn, int lastColumn)
+        {
+            return Enumerable.Range(firstColumn, lastColumn - firstColumn + 1).Select(ColumnName).ToList();
         }
 
         /// <summary>The column's letters: 1 is A, 27 is AA.</summary>

@@ -101,10 +101,9 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             return LastCell(worksheet, specific).Column.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The row and the column of a cell reference, as text.</summary>
         public List<string> GetCellRowColumFromRange(string reference)
         {
-            return new List<string> { CellReference.Row(reference).ToString(CultureInfo.InvariantCulture), CellReference.Column(reference).ToString(CultureInfo.InvariantCulture) };
+            return CellReference.RowAndColumn(reference);
         }
 
         /// <summary>The column names (letters) of a range, for a dataset without a header row.</summary>
@@ -115,7 +114,7 @@ namespace BelveNex.Plugins.Excel.ExcelClient
 
         public List<string> GetCellColumnByPosition(int startRow, int endRow, int startColumn, int endColumn, string worksheet, bool specific)
         {
-            return Enumerable.Range(startColumn, endColumn - startColumn + 1).Select(CellReference.ColumnName).ToList();
+            return CellReference.ColumnNames(startColumn, endColumn);
         }
 
         /// <summary>Each row of the range as one delimited line, every value followed by a comma.</summary>
