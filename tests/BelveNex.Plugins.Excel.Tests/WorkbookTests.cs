@@ -52,6 +52,12 @@ namespace BelveNex.Plugins.Excel.Tests
                            <CloseWorkbook SESSION='c' ExcelEndSessionSave='SaveChanges'/>");
                 Assert.True(File.Exists(task.PathOf("created.xlsx")));
                 Assert.Equal("kept", TaskFixture.Cell(task.PathOf("copy.xlsx"), "B2"));
+
+                var refused = Assert.IsType<ActivityException>(task.Fails("<CreateWorkbook SESSION='x' Workbook='{dir}/in.xlsx'/>"));
+                Assert.Equal(ExcelError.CreateWorkbookFailed, refused.ErrorCode);
+                Assert.Equal("kept", TaskFixture.Cell(task.PathOf("in.xlsx"), "B2"));
+                task.Run("<CreateWorkbook SESSION='y' Workbook='{dir}/in.xlsx' WorkbookExist='true'/><CloseWorkbook SESSION='y'/>");
+                Assert.Equal("", TaskFixture.Cell(task.PathOf("in.xlsx"), "B2"));
             }
         }
 

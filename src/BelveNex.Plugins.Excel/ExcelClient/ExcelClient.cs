@@ -7,6 +7,7 @@ namespace BelveNex.Plugins.Excel.ExcelClient
     using System.Linq;
     using BelveNex.Plugins.Excel.Actions;
     using BelveNex.Plugins.Helpers;
+    using BelveNex.Resources.Plugins.Excel;
     using Microsoft.Office.Interop.Excel;
 
     /// <summary>Drives Microsoft Excel through its automation model (Microsoft.Office.Interop.Excel).</summary>
@@ -25,9 +26,13 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             workbook = application.Workbooks.Open(Path.GetFullPath(Server.Workbook), Password: Optional(Server.OpenPassword), WriteResPassword: Optional(Server.ModifyPassword));
         }
 
-        /// <summary>A new workbook, from the template when one is given, saved at once under its name.</summary>
+        /// <summary>A new workbook, from the template when one is given, saved at once under its name; an existing file only when Overwrite is set.</summary>
         public override void CreateWorkBook()
         {
+            if (!Server.Overwrite && File.Exists(Server.Workbook))
+            {
+                throw new IOException(string.Format(R.FileExist_f, Server.Workbook));
+            }
             StartExcel();
             workbook = application.Workbooks.Add(string.IsNullOrEmpty(Server.WorkookTemplet) ? Type.Missing : Path.GetFullPath(Server.WorkookTemplet));
             workbook.SaveAs(Path.GetFullPath(Server.Workbook));
