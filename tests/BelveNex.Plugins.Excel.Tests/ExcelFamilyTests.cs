@@ -78,6 +78,9 @@ namespace BelveNex.Plugins.Excel.Tests
                                   <GetActiveCell SESSION='x' CellTypeMode='ReferenceRange' ResultCellLeft='left' ResultCellRight='right'/>
                                   <GetActiveCell SESSION='x' CellTypeMode='PositionRange' ResultCellLeftRow='row' ResultCellLeftColumn='column' ResultCellRightRow='row' ResultCellRightColumn='column'/>");
                 Assert.Equal(new[] { "A2", "B3", "3", "2" }, new[] { "left", "right", "row", "column" }.Select(v => task.Runner.Variables[v]));
+                task.Run(@"<ActivateCell SESSION='x' CellTypeMode='ReferenceRange' ResultCellLeft='%right%' ResultCellRight='C4'/>
+                           <GetActiveCell SESSION='x' CellTypeMode='ReferenceRange' ResultCellLeft='left' ResultCellRight='right'/>");
+                Assert.Equal(new[] { "B3", "C4" }, new[] { "left", "right" }.Select(v => task.Runner.Variables[v]));
             }
         }
 
@@ -126,7 +129,7 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithPeople())
             {
-                task.Run("<SetCell ResourceTypeConnection='Client' Workbook='{dir}/in.xlsx' ExcelEndSessionSave='SaveChanges' SaveFile='{dir}/out.xlsx' CellTypeMode='Reference' ResultCellReference='A1' ResultNewValue='Who'/>");
+                task.Run("<Variable Name='dir' Value='{dir}'/><SetCell ResourceTypeConnection='Client' Workbook='%dir%/in.xlsx' ExcelEndSessionSave='SaveChanges' SaveFile='{dir}/out.xlsx' CellTypeMode='Reference' ResultCellReference='A1' ResultNewValue='Who'/>");
                 Assert.Equal("Who", TaskFixture.Cell(task.PathOf("out.xlsx"), "A1"));
                 Assert.Equal("Name", Cells(task, null, "A1")[0]);
             }

@@ -21,7 +21,8 @@ namespace BelveNex.Plugins.Excel.Tests
             using (var task = new TaskFixture())
             {
                 task.Workbook("in.xlsx", "pw", "A1", "hello");
-                task.Run(@"<ConnectWorkbook SESSION='s' ConnectionType='OpenExisting' Workbook='{dir}/in.xlsx' OpenPassword='pw'/>
+                task.Run(@"<Variable Name='dir' Value='{dir}'/>
+                           <ConnectWorkbook SESSION='s' ConnectionType='OpenExisting' Workbook='%dir%/in.xlsx' OpenPassword='pw'/>
                            <CloseWorkbook SESSION='s' ExcelEndSessionSave='SaveChanges' SaveFile='{dir}/out.xlsx'/>");
                 Assert.Equal("hello", TaskFixture.Cell(task.PathOf("out.xlsx"), "A1", password: "pw"));
                 Assert.Contains("No session", task.Fails("<CloseWorkbook SESSION='s'/>").Message);

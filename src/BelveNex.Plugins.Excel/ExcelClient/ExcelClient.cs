@@ -23,7 +23,15 @@ namespace BelveNex.Plugins.Excel.ExcelClient
         public override void OpenWorkBook()
         {
             StartExcel();
-            workbook = application.Workbooks.Open(Path.GetFullPath(Server.Workbook), Password: Optional(Server.OpenPassword), WriteResPassword: Optional(Server.ModifyPassword));
+            try
+            {
+                workbook = application.Workbooks.Open(Path.GetFullPath(Server.Workbook), Password: Optional(Server.OpenPassword), WriteResPassword: Optional(Server.ModifyPassword));
+            }
+            catch
+            {
+                application.Quit();
+                throw;
+            }
         }
 
         /// <summary>A new workbook, from the template when one is given, saved at once under its name; an existing file only when Overwrite is set.</summary>
@@ -34,25 +42,39 @@ namespace BelveNex.Plugins.Excel.ExcelClient
                 throw new IOException(string.Format(R.FileExist_f, Server.Workbook));
             }
             StartExcel();
-            workbook = application.Workbooks.Add(string.IsNullOrEmpty(Server.WorkookTemplet) ? Type.Missing : Path.GetFullPath(Server.WorkookTemplet));
-            workbook.SaveAs(Path.GetFullPath(Server.Workbook));
+            try
+            {
+                workbook = application.Workbooks.Add(string.IsNullOrEmpty(Server.WorkookTemplet) ? Type.Missing : Path.GetFullPath(Server.WorkookTemplet));
+                workbook.SaveAs(Path.GetFullPath(Server.Workbook));
+            }
+            catch
+            {
+                application.Quit();
+                throw;
+            }
         }
 
         public override void CloseWorkBook(ExcelClosingConstructs closing)
         {
-            if (closing.ExcelEndSessionSave == ExcelEndSessionSave.SaveChanges)
+            try
             {
-                if (string.IsNullOrEmpty(closing.SaveFile))
+                if (closing.ExcelEndSessionSave == ExcelEndSessionSave.SaveChanges)
                 {
-                    workbook.Save();
-                }
-                else
-                {
-                    workbook.SaveAs(Path.GetFullPath(closing.SaveFile));
+                    if (string.IsNullOrEmpty(closing.SaveFile))
+                    {
+                        workbook.Save();
+                    }
+                    else
+                    {
+                        workbook.SaveAs(Path.GetFullPath(closing.SaveFile));
+                    }
                 }
             }
-            workbook.Close(false);
-            application.Quit();
+            finally
+            {
+                workbook.Close(false);
+                application.Quit();
+            }
         }
 
         public override void SetCellByReference(string value, string reference, string worksheet, bool specific)

@@ -106,6 +106,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
             }
             catch (Exception ex)
             {
+                if (binder.ResourceTypeConnection == ResourceTypeConnection.Local) excel.CloseWorkBook(new ExcelClosingConstructs());
                 Muffle(() => throw new ActivityException(ExcelError.CellWriteException, ex.Message));
             }
 

@@ -27,7 +27,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 			switch (binder.ConnectionType)
 			{
 				case Connection.OpenExisting:
-					if (!File.Exists(binder.Workbook))
+					if (!File.Exists(binder.RWorkbook))
 					{
 						Muffle(delegate
 						{

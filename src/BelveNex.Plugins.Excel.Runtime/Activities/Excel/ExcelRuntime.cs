@@ -104,7 +104,7 @@ namespace BelveNex.Plugins.Excel.Runtime
                 switch (binder.ConnectionType)
                 {
                     case Connection.OpenExisting:
-                        if (!File.Exists(binder.Workbook))
+                        if (!File.Exists(binder.RWorkbook))
                         {
                             Muffle(delegate
                             {

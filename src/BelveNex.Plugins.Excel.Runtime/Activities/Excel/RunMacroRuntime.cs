@@ -71,7 +71,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 				Worksheet = worksheetName,
 				Destination = saveFile
 			};
-			excelBase.RunExcelMacro(macroConstructs);
+			try
+			{
+				excelBase.RunExcelMacro(macroConstructs);
+			}
+			catch
+			{
+				excelBase.CloseWorkBook(new ExcelClosingConstructs());
+				throw;
+			}
 			ExcelClosingConstructs excelClosing = new ExcelClosingConstructs
 			{
 				ExcelEndSessionSave = ExcelEndSessionSave.SaveChanges

@@ -48,6 +48,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.Local) excel.CloseWorkBook(new ExcelClosingConstructs());
                     Muffle(() => throw new ActivityException(ExcelError.CellWriteException, ex.Message));
                 }
             }
@@ -100,6 +101,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.Local) excel.CloseWorkBook(new ExcelClosingConstructs());
                     Muffle(() => throw new ActivityException(ExcelError.CellWriteException, ex.Message));
                 }
             }
@@ -138,6 +140,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.Local) excel.CloseWorkBook(new ExcelClosingConstructs());
                     Muffle(() => throw new ActivityException(ExcelError.CellWriteException, ex.Message));
                 }
             }

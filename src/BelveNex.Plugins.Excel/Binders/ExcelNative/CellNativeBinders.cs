@@ -97,6 +97,8 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
     {
         public string ResultCellLeft { get; set; }
 
+        public string RResultCellLeft => Text(ResultCellLeft);
+
         public string ResultCellRight { get; set; }
 
         public string RResultCellRight => Text(ResultCellRight);

@@ -50,7 +50,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
                     {
                         this.Log(R.ActivityActivatRangeReference, binder.ResultCellLeft, binder.RResultCellRight);
 
-                        excel.ActivateCellByRangeReference(binder.ResultCellLeft, binder.RResultCellRight);
+                        excel.ActivateCellByRangeReference(binder.RResultCellLeft, binder.RResultCellRight);
 
                         break;
                     }

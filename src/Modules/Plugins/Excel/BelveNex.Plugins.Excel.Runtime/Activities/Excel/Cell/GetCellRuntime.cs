@@ -257,6 +257,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
             }
             catch (Exception ex)
             {
+                if (binder.ResourceTypeConnection == ResourceTypeConnection.Client) excel.CloseWorkBook(new ExcelClosingConstructs());
                 this.Muffle(() => {
                     throw new ActivityException(ExcelError.ActivityGetDatasetValuePosition, ex.Message);
                 });
