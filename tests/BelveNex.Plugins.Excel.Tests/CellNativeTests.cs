@@ -78,8 +78,8 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithPeople())
             {
-                task.Run(Open + @"<Variable Name='left'/><Variable Name='right'/><Variable Name='row'/><Variable Name='column'/>
-                                  <ActivateCellNative SESSION='s' CellTypeMode='ReferenceRange' ResultCellLeft='B2' ResultCellRight='C4'/>
+                task.Run(Open + @"<Variable Name='left'/><Variable Name='right'/><Variable Name='row'/><Variable Name='column'/><Variable Name='corner' Value='B2'/>
+                                  <ActivateCellNative SESSION='s' CellTypeMode='ReferenceRange' ResultCellLeft='%corner%' ResultCellRight='C4'/>
                                   <GetActiveCellNative SESSION='s' CellTypeMode='ReferenceRange' ResultCellLeft='left' ResultCellRight='right'/>
                                   <GetActiveCellNative SESSION='s' CellTypeMode='Position' ResultCellRow='row' ResultCellColumn='column'/>" + Save);
                 Assert.Equal(new[] { "B2", "C4", "2", "2" }, new[] { "left", "right", "row", "column" }.Select(v => task.Runner.Variables[v]));
@@ -104,7 +104,8 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithPeople())
             {
-                task.Run(Open + @"<GetCellReferenceNative SESSION='s' CellTypeMode='Reference' ResultCellReference='AB12' ResultCellRowVariable='row' ResultCellColumnVariable='column'/>
+                task.Run(Open + @"<Variable Name='cell' Value='AB12'/>
+                                  <GetCellReferenceNative SESSION='s' CellTypeMode='Reference' ResultCellReference='%cell%' ResultCellRowVariable='row' ResultCellColumnVariable='column'/>
                                   <GetCellReferenceNative SESSION='s' CellTypeMode='Position' ResultCellRow='3' ResultCellColumn='27' ResultCellReferenceVariable='reference'/>");
                 Assert.Equal(new[] { "12", "28", "AA3" }, new[] { "row", "column", "reference" }.Select(v => task.Runner.Variables[v]));
             }
@@ -140,7 +141,8 @@ namespace BelveNex.Plugins.Excel.Tests
             using (var task = WithPeople())
             {
                 task.Run(Open + @"<SearchCellValue SESSION='s' SearchWorkSheetType='All' SearchText='BOB' Dataset='all'/>
-                                  <SearchCellValue SESSION='s' SearchWorkSheetType='Text' WorkbookSheet='Other' SearchText='bob' Dataset='other'/>");
+                                  <Variable Name='sheet' Value='Other'/>
+                                  <SearchCellValue SESSION='s' SearchWorkSheetType='Text' WorkbookSheet='%sheet%' SearchText='bob' Dataset='other'/>");
                 Assert.Equal(new[] { "A3|bob|Sheet1", "C2|bob's|Other" }, task.Runner.Datasets["all"].Rows.Cast<System.Data.DataRow>().Select(r => string.Join("|", r.ItemArray)));
                 Assert.Equal(1, task.Runner.Datasets["other"].Rows.Count);
             }
@@ -166,7 +168,7 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithPeople())
             {
-                task.Run(@"<SetCellNative ResourceTypeConnection='Local' Workbook='{dir}/in.xlsx' ExcelEndSessionSave='Save' CellTypeMode='Reference' ResultCellReference='A1' ResultNewValue='Who'/>");
+                task.Run(@"<Variable Name='dir' Value='{dir}'/><SetCellNative ResourceTypeConnection='Local' Workbook='%dir%/in.xlsx' ExcelEndSessionSave='Save' CellTypeMode='Reference' ResultCellReference='A1' ResultNewValue='Who'/>");
                 Assert.Equal("Who", Cell(task, "A1"));
             }
         }

@@ -23,8 +23,9 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithGrid())
             {
-                task.Run(Open + @"<InsertRowColumn SESSION='s' RowColumnType='Row' StartIndex='1' TotalCount='1'/>
-                                  <InsertRowColumn SESSION='s' RowColumnType='Column' StartIndex='B' TotalCount='2' TypeWorksheet='Specific' Worksheet='Other'/>" + Save);
+                task.Run(Open + @"<Variable Name='column' Value='B'/>
+                                  <InsertRowColumn SESSION='s' RowColumnType='Row' StartIndex='1' TotalCount='1'/>
+                                  <InsertRowColumn SESSION='s' RowColumnType='Column' StartIndex='%column%' TotalCount='2' TypeWorksheet='Specific' Worksheet='Other'/>" + Save);
                 Assert.Equal(new[] { "", "a1", "a2" }, Cells(task, "Sheet1", "A1", "A2", "A3"));
                 Assert.Equal(new[] { "o1", "", "o2" }, Cells(task, "Other", "A1", "B1", "D1"));
             }
@@ -35,8 +36,9 @@ namespace BelveNex.Plugins.Excel.Tests
         {
             using (var task = WithGrid())
             {
-                task.Run(Open + @"<DeleteRowColumn SESSION='s' RowColumnType='Row' StartIndex='1' TotalCount='1'/>
-                                  <DeleteRowColumn SESSION='s' RowColumnType='Column' StartIndex='1' TotalCount='1' DeleteContentType='Content'/>" + Save);
+                task.Run(Open + @"<Variable Name='column' Value='A'/>
+                                  <DeleteRowColumn SESSION='s' RowColumnType='Row' StartIndex='1' TotalCount='1'/>
+                                  <DeleteRowColumn SESSION='s' RowColumnType='Column' StartIndex='%column%' TotalCount='1' DeleteContentType='Content'/>" + Save);
                 Assert.Equal(new[] { "", "b2", "" }, Cells(task, "Sheet1", "A1", "B1", "B2"));
             }
         }
@@ -48,7 +50,8 @@ namespace BelveNex.Plugins.Excel.Tests
             {
                 task.Run(Open + @"<SetCellNative SESSION='s' CellTypeMode='Reference' ResultCellReference='A1' ResultNewValue='a text much wider than a column'/>
                                   <SetCellNative SESSION='s' CellTypeMode='Reference' ResultCellReference='B2' ResultNewValue='one&#10;two&#10;three'/>
-                                  <AutoFitRowColumn SESSION='s' RowColumnType='Column' StartIndex='A' TotalCount='1'/>
+                                  <Variable Name='count' Value='1'/>
+                                  <AutoFitRowColumn SESSION='s' RowColumnType='Column' StartIndex='A' TotalCount='%count%'/>
                                   <AutoFitRowColumn SESSION='s' RowColumnType='Row' StartIndex='2' TotalCount='1'/>" + Save);
                 using (var package = TaskFixture.Open(task.PathOf("in.xlsx")))
                 {

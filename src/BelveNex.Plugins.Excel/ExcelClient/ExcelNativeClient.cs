@@ -42,11 +42,17 @@ namespace BelveNex.Plugins.Excel.ExcelClient
 
         public void CloseWorkBook(ExcelClosingConstructs closing)
         {
-            if (closing.ExcelEndSessionSave == ExcelEndSessionSave.Save)
+            try
             {
-                WorkbookFile.Save(package, string.IsNullOrEmpty(closing.SaveFile) ? Construct.Workbook : closing.SaveFile);
+                if (closing.ExcelEndSessionSave == ExcelEndSessionSave.Save)
+                {
+                    WorkbookFile.Save(package, string.IsNullOrEmpty(closing.SaveFile) ? Construct.Workbook : closing.SaveFile);
+                }
             }
-            package.Dispose();
+            finally
+            {
+                package.Dispose();
+            }
         }
 
         public void SetCellByReference(string value, string reference, string worksheet, bool specific, bool clear)
@@ -334,10 +340,9 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             Sheet(worksheet, !isActiveSheet).InsertRow(startRow, count);
         }
 
-        /// <summary>Inserts columns at a column given by its letters or its number.</summary>
-        public void InsertColumn(string startColumn, int count, string worksheet, bool isActiveSheet)
+        public void InsertColumn(int startColumn, int count, string worksheet, bool isActiveSheet)
         {
-            Sheet(worksheet, !isActiveSheet).InsertColumn(CellReference.ColumnNumber(startColumn), count);
+            Sheet(worksheet, !isActiveSheet).InsertColumn(startColumn, count);
         }
 
         /// <summary>Deletes the rows, or only clears their contents.</summary>
@@ -354,11 +359,10 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             }
         }
 
-        /// <summary>Deletes the columns (from letters or a number), or only clears their contents.</summary>
-        public void DeleteColumn(string startColumn, int count, string worksheet, bool isActiveSheet, bool deleteContent)
+        /// <summary>Deletes the columns, or only clears their contents.</summary>
+        public void DeleteColumn(int column, int count, string worksheet, bool isActiveSheet, bool deleteContent)
         {
             var sheet = Sheet(worksheet, !isActiveSheet);
-            var column = CellReference.ColumnNumber(startColumn);
             if (!deleteContent)
             {
                 sheet.DeleteColumn(column, count);
@@ -381,13 +385,12 @@ namespace BelveNex.Plugins.Excel.ExcelClient
         }
 
         /// <summary>Sets the columns' widths to their contents.</summary>
-        public void AutoFitColumn(string startColumn, string count, string worksheet, bool isActiveSheet)
+        public void AutoFitColumn(int column, int count, string worksheet, bool isActiveSheet)
         {
             var sheet = Sheet(worksheet, !isActiveSheet);
-            var column = CellReference.ColumnNumber(startColumn);
             if (sheet.Dimension != null)
             {
-                sheet.Cells[1, column, sheet.Dimension.End.Row, column + int.Parse(count) - 1].AutoFitColumns();
+                sheet.Cells[1, column, sheet.Dimension.End.Row, column + count - 1].AutoFitColumns();
             }
         }
 

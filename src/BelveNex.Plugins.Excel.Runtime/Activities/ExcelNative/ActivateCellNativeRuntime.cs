@@ -48,7 +48,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                     break;
                 case CellType.ReferenceRange:
                     Log(R.ActivityActivatRangeReference, binder.ResultCellLeft, binder.RResultCellRight);
-                    excel.ActivateCellByRangeReference(binder.ResultCellLeft, binder.RResultCellRight, worksheet, specific);
+                    excel.ActivateCellByRangeReference(binder.RResultCellLeft, binder.RResultCellRight, worksheet, specific);
                     break;
                 case CellType.PositionRange:
                     Log(R.ActivityActivatRangePosition, binder.ResultCellLeftRow, binder.ResultCellLeftColumn, binder.ResultCellRightRow, binder.ResultCellRightColumn);

@@ -31,6 +31,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
             var formatFile = Path.GetExtension(excel.Construct.Workbook);
             if (formatFile.Equals(".csv", System.StringComparison.InvariantCultureIgnoreCase))
             {
+                if (binder.ResourceTypeConnection == ResourceTypeConnection.Local) excel.CloseWorkBook(new ExcelClosingConstructs());
                 throw new ActivityException(ExcelError.InvalidWorksheetforCsv, $"Adding worksheet for file \"{excel.Construct.Workbook}\" not allowed.");
             }
 

@@ -1,6 +1,7 @@
 namespace BelveNex.Plugins.Excel.Binders.ExcelNative
 {
     using BelveNex.Plugins.Excel.Actions;
+    using BelveNex.Plugins.Helpers;
 
     /// <summary>TotalCount rows or columns from StartIndex (a column as letters or a number).</summary>
     public class NativeRowColumnBinder : ExcelNativeSessionBinder
@@ -13,7 +14,7 @@ namespace BelveNex.Plugins.Excel.Binders.ExcelNative
 
         public string StartIndex { get; set; }
 
-        public int RStartIndex => Number(StartIndex);
+        public int RStartIndex => CellReference.ColumnNumber(Text(StartIndex));
 
         public string TotalCount { get; set; }
 

@@ -69,6 +69,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.NonShared) nativeClient.CloseWorkBook(new ExcelClosingConstructs());
                     //攔截例外
                     Muffle(() => throw new ActivityException(ExcelError.ExportExcelFail, ex.Message));
                 }
@@ -121,6 +122,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.NonShared) nativeClient.CloseWorkBook(new ExcelClosingConstructs());
                     //攔截例外
                     Muffle(() => throw new ActivityException(ExcelError.ExportExcelFail, ex.Message));
                 }
@@ -159,6 +161,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                 }
                 catch (Exception ex)
                 {
+                    if (binder.ResourceTypeConnection == ResourceTypeConnection.NonShared) nativeClient.CloseWorkBook(new ExcelClosingConstructs());
                     //攔截例外
                     Muffle(() => throw new ActivityException(ExcelError.ExportExcelFail, ex.Message));
                 }

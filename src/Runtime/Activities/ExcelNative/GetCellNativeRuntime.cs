@@ -234,6 +234,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
             }
             catch (Exception ex)
             {
+                if (binder.ResourceTypeConnection == ResourceTypeConnection.NonShared) nativeClient.CloseWorkBook(new ExcelClosingConstructs());
                 //攔截例外
                 Muffle(() => throw new ActivityException(ExcelError.ExportExcelFail, ex.Message));
             }

@@ -37,7 +37,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			if (binderContent.RowColumnType == Actions.RowColumnType.Row)
 				excelClient.AutoFitRow(binderContent.RStartIndex, binderContent.RTotalCount, worksheet, isActiveSheet);
 			else
-				excelClient.AutoFitColumn(binderContent.StartIndex, binderContent.TotalCount, worksheet, isActiveSheet);
+				excelClient.AutoFitColumn(binderContent.RStartIndex, binderContent.RTotalCount, worksheet, isActiveSheet);
 			PumpMessages();
 			if (binderContent.ResourceTypeConnection == Actions.ResourceTypeConnection.ExcelObject)
 				CloseExcelClientBase(excelClient, binderContent);

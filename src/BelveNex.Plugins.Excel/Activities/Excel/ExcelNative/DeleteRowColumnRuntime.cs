@@ -48,7 +48,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			else
 			{
 				Log(Resources.Plugins.Excel.R.ActivityDeleteColumn, binderContent.RTotalCount, binderContent.StartIndex);
-				excelClient.DeleteColumn(binderContent.StartIndex, binderContent.RTotalCount, worksheet, isActiveSheet, deleteContent);
+				excelClient.DeleteColumn(binderContent.RStartIndex, binderContent.RTotalCount, worksheet, isActiveSheet, deleteContent);
 			}
 			PumpMessages();
 			if (binderContent.ResourceTypeConnection == Actions.ResourceTypeConnection.ExcelObject)

@@ -28,8 +28,8 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			Progress = 60;
 			if (binderContent.CellTypeMode == Actions.CellTypeMini.Reference)
 			{
-				var row = excelClient.GetCellRow(binderContent.ResultCellReference);
-				var column = excelClient.GetCellColumn(binderContent.ResultCellReference);
+				var row = excelClient.GetCellRow(binderContent.RResultCellReference);
+				var column = excelClient.GetCellColumn(binderContent.RResultCellReference);
 				UpdateVariable(binderContent.ResultCellRowVariable, row.ToString());
 				UpdateVariable(binderContent.ResultCellColumnVariable, column.ToString());
 			}

@@ -41,7 +41,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			else
 			{
 				Log(Resources.Plugins.Excel.R.ActivityInsertColumn, binderContent.RTotalCount, binderContent.StartIndex);
-				excelClient.InsertColumn(binderContent.StartIndex, binderContent.RTotalCount, worksheet, isActiveSheet);
+				excelClient.InsertColumn(binderContent.RStartIndex, binderContent.RTotalCount, worksheet, isActiveSheet);
 			}
 			PumpMessages();
 			if (binderContent.ResourceTypeConnection == Actions.ResourceTypeConnection.ExcelObject)

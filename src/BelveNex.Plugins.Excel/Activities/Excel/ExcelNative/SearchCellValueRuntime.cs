@@ -40,7 +40,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				Log(Resources.Plugins.Excel.R.ActivitySearchText, binderContent.SearchText, binderContent.RWorkbookSheet);
 			}
-			results = excelClient.SerachCellValue(binderContent.SearchWorkSheetType, binderContent.WorkbookSheet, binderContent.RSearchText);
+			results = excelClient.SerachCellValue(binderContent.SearchWorkSheetType, binderContent.RWorkbookSheet, binderContent.RSearchText);
 			PumpMessages();
 
 			Progress = 70;

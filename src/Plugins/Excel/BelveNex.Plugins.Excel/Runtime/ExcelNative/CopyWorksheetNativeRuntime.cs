@@ -32,7 +32,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				copyWorksheetNativeBinder.RWorkbookSheetSource,
 				copyWorksheetNativeBinder.RWorkbookSheetDestination
 			});
-			excelNativeClient.CopyWorksheet(copyWorksheetNativeBinder.CopyWorkSheetType, copyWorksheetNativeBinder.SourceWorkbook, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);
+			try
+			{
+				excelNativeClient.CopyWorksheet(copyWorksheetNativeBinder.CopyWorkSheetType, copyWorksheetNativeBinder.SourceWorkbook, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);
+			}
+			catch when (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
+				throw;
+			}
 			PumpMessages();
 			if (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
 			{

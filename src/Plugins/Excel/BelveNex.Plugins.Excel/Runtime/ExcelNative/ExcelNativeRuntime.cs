@@ -53,7 +53,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				{
 				case Connection.Open:
 				{
-					if (!File.Exists(binder.Workbook))
+					if (!File.Exists(binder.RWorkbook))
 					{
 						Muffle((Action)delegate
 						{

@@ -32,7 +32,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				text = moveWorksheetNative.RWorkbookSheetDestination;
 			}
-			excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, text);
+			try
+			{
+				excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, text);
+			}
+			catch when (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
+				throw;
+			}
 			PumpMessages();
 			if (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
 			{

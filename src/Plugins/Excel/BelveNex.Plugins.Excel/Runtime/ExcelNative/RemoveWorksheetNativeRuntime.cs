@@ -28,7 +28,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			}
 			base.Progress = 60;
 			Log(R.ActivityRemoveworksheet, new object[1] { removeWorksheetNativeBinder.RWorkbookSheet });
-			excelNativeClient.RemoveWorksheet(removeWorksheetNativeBinder.RWorkbookSheet);
+			try
+			{
+				excelNativeClient.RemoveWorksheet(removeWorksheetNativeBinder.RWorkbookSheet);
+			}
+			catch when (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
+				throw;
+			}
 			PumpMessages();
 			if (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
 			{

@@ -32,7 +32,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				renameWorksheetNativeBinder.RWorkbookSheet,
 				renameWorksheetNativeBinder.RWorkbookSheetNewName
 			});
-			excelNativeClient.RenameWorksheet(renameWorksheetNativeBinder.RWorkbookSheet, renameWorksheetNativeBinder.RWorkbookSheetNewName);
+			try
+			{
+				excelNativeClient.RenameWorksheet(renameWorksheetNativeBinder.RWorkbookSheet, renameWorksheetNativeBinder.RWorkbookSheetNewName);
+			}
+			catch when (((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			{
+				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
+				throw;
+			}
 			PumpMessages();
 			if (((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
