@@ -22,16 +22,7 @@ namespace BelveNex.Plugins.Excel.ExcelClient
 
         public override void OpenWorkBook()
         {
-            StartExcel();
-            try
-            {
-                workbook = application.Workbooks.Open(Path.GetFullPath(Server.Workbook), Password: Optional(Server.OpenPassword), WriteResPassword: Optional(Server.ModifyPassword));
-            }
-            catch
-            {
-                application.Quit();
-                throw;
-            }
+            StartExcel(() => workbook = application.Workbooks.Open(Path.GetFullPath(Server.Workbook), Password: Optional(Server.OpenPassword), WriteResPassword: Optional(Server.ModifyPassword)));
         }
 
         /// <summary>A new workbook, from the template when one is given, saved at once under its name; an existing file only when Overwrite is set.</summary>
@@ -41,17 +32,11 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             {
                 throw new IOException(string.Format(R.FileExist_f, Server.Workbook));
             }
-            StartExcel();
-            try
+            StartExcel(() =>
             {
                 workbook = application.Workbooks.Add(string.IsNullOrEmpty(Server.WorkookTemplet) ? Type.Missing : Path.GetFullPath(Server.WorkookTemplet));
                 workbook.SaveAs(Path.GetFullPath(Server.Workbook));
-            }
-            catch
-            {
-                application.Quit();
-                throw;
-            }
+            });
         }
 
         public override void CloseWorkBook(ExcelClosingConstructs closing)
@@ -319,9 +304,19 @@ namespace BelveNex.Plugins.Excel.ExcelClient
             return Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
         }
 
-        private void StartExcel()
+        /// <summary>Starts Excel for the work; Excel is quit again when the work fails.</summary>
+        private void StartExcel(Action work)
         {
             application = new Application { Visible = Server.Isvisible, DisplayAlerts = false };
+            try
+            {
+                work();
+            }
+            catch
+            {
+                application.Quit();
+                throw;
+            }
         }
 
         private static object Optional(string value)
