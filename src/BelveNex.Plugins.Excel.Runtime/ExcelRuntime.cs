@@ -14,7 +14,7 @@ namespace BelveNex.Plugins.Excel.Runtime
         protected ExcelConstructs GetExcelServer(ExecuteArgs args)
         {
             ExcelConstructs excelConstructs = new ExcelConstructs();
-            ConnectWorkbookBinder connectWorkbookBinder = (ConnectWorkbookBinder)((RuntimeEventArgs)args).Binder;
+            ConnectWorkbookBinder connectWorkbookBinder = (ConnectWorkbookBinder)args.Binder;
             excelConstructs.Workbook = connectWorkbookBinder.RWorkbook;
             excelConstructs.Isvisible = connectWorkbookBinder.Invisible;
 
@@ -33,7 +33,7 @@ namespace BelveNex.Plugins.Excel.Runtime
         protected ExcelConstructs GetExcelServerCreate(ExecuteArgs args)
         {
             ExcelConstructs excelConstructs = new ExcelConstructs();
-            ConnectWorkbookBinder connectWorkbookBinder = (ConnectWorkbookBinder)((RuntimeEventArgs)args).Binder;
+            ConnectWorkbookBinder connectWorkbookBinder = (ConnectWorkbookBinder)args.Binder;
             excelConstructs.Workbook = connectWorkbookBinder.RWorkbook;
             excelConstructs.WorkookTemplet = connectWorkbookBinder.WorkbookTemplate;
             excelConstructs.Isvisible = connectWorkbookBinder.Invisible;

@@ -14,11 +14,11 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			var binder = (CloseWorkbookBinder)((RuntimeEventArgs)args).Binder;
+			var binder = (CloseWorkbookBinder)args.Binder;
 			ExcelAction.CheckForExcelInstallation();
 			var excelClosing = new ExcelClosingConstructs();
-			var sessionName = ((RuntimeEventArgs)args).SessionName;
-			var excelBase = (object)GetSession(sessionName) as ExcelBase;
+			var sessionName = args.SessionName;
+			var excelBase = GetSession(sessionName) as ExcelBase;
 			string workbook = excelBase.Server.Workbook;
 			excelClosing.Workbook = workbook;
 			excelClosing.ExcelEndSessionSave = binder.ExcelEndSessionSave;

@@ -15,10 +15,10 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 		protected override void ExecuteStep(BelveNex.Plugins.Runtime.ExecuteArgs args)
 		{
 			var parameters = ((BelveNex.Plugins.Runtime.RuntimeEventArgs)args).Parameters;
-			var binder = (BelveNex.Plugins.Excel.Binders.Excel.ConnectWorkbookBinder)((BelveNex.Plugins.Runtime.RuntimeEventArgs)args).Binder;
+			var binder = (BelveNex.Plugins.Excel.Binders.Excel.ConnectWorkbookBinder)args.Binder;
 			BelveNex.Plugins.Excel.Actions.ExcelAction.CheckForExcelInstallation();
 			var flag = binder.Invisible;
-			var sessionName = ((BelveNex.Plugins.Runtime.RuntimeEventArgs)args).SessionName;
+			var sessionName = args.SessionName;
 			Execute(binder, sessionName);
 		}
 		private void Execute(BelveNex.Plugins.Excel.Binders.Excel.ConnectWorkbookBinder binder, string sessionName)

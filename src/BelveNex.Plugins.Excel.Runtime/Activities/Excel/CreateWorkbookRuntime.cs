@@ -14,7 +14,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
         protected override void ExecuteStep(ExecuteArgs args)
         {
             AmlParam parameters = ((RuntimeEventArgs)args).Parameters;
-            CreateWorkbookBinder binder = (CreateWorkbookBinder)((RuntimeEventArgs)args).Binder;
+            CreateWorkbookBinder binder = (CreateWorkbookBinder)args.Binder;
             ExcelAction.CheckForExcelInstallation();
             string workbook = binder.RWorkbook;
             string workbookTemplate = binder.WorkbookTemplate;

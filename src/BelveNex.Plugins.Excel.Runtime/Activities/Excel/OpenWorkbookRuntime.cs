@@ -15,7 +15,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
         protected override void ExecuteStep(ExecuteArgs args)
         {
             AmlParam parameters = ((RuntimeEventArgs)args).Parameters;
-            OpenWorkbookBinder binder = (OpenWorkbookBinder)((RuntimeEventArgs)args).Binder;
+            OpenWorkbookBinder binder = (OpenWorkbookBinder)args.Binder;
             ExcelAction.CheckForExcelInstallation();
             string workbook = binder.RWorkbook;
             bool visible = binder.Invisible;

@@ -14,7 +14,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			var binder = (RunMacroBinder)((RuntimeEventArgs)args).Binder;
+			var binder = (RunMacroBinder)args.Binder;
 			ExcelAction.CheckForExcelInstallation();
 			ExcelBase excelBase = null;
 			var workbook = binder.RPOpenFile;

@@ -14,12 +14,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			CopyWorksheetNativeBinder copyWorksheetNativeBinder = (CopyWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			CopyWorksheetNativeBinder copyWorksheetNativeBinder = (CopyWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (copyWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(copyWorksheetNativeBinder);
 			}
 			else
 			{
@@ -36,15 +36,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				excelNativeClient.CopyWorksheet(copyWorksheetNativeBinder.CopyWorkSheetType, copyWorksheetNativeBinder.SourceWorkbook, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);
 			}
-			catch when (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			catch when (copyWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
 				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
 				throw;
 			}
 			PumpMessages();
-			if (((ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (copyWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)copyWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, copyWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

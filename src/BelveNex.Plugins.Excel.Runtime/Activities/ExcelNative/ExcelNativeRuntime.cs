@@ -13,7 +13,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 		protected ExcelConstructs GetExcelServer(ExecuteArgs args)
 		{
 			ExcelConstructs excelConstructs = new ExcelConstructs();
-			ConnectWorkbookNativeBinder connectWorkbookNativeBinder = (ConnectWorkbookNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ConnectWorkbookNativeBinder connectWorkbookNativeBinder = (ConnectWorkbookNativeBinder)args.Binder;
 			excelConstructs.Workbook = connectWorkbookNativeBinder.RWorkbook;
 			return excelConstructs;
 		}
@@ -28,7 +28,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 		protected ExcelConstructs GetExcelServerCreate(ExecuteArgs args)
 		{
 			ExcelConstructs excelConstructs = new ExcelConstructs();
-			ConnectWorkbookNativeBinder connectWorkbookNativeBinder = (ConnectWorkbookNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			ConnectWorkbookNativeBinder connectWorkbookNativeBinder = (ConnectWorkbookNativeBinder)args.Binder;
 			excelConstructs.Workbook = connectWorkbookNativeBinder.RWorkbook;
 			excelConstructs.WorkookTemplet = connectWorkbookNativeBinder.WorkbookTemplate;
 			excelConstructs.Overwrite = connectWorkbookNativeBinder.WorkbookExist;
@@ -55,7 +55,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				{
 					if (!File.Exists(binder.RWorkbook))
 					{
-						Muffle((Action)delegate
+						Muffle(delegate
 						{
 							throw new ActivityException(ExcelError.UnableToOpenFile, R.FileNotFind);
 						});
@@ -71,7 +71,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 					}
 					catch (Exception ex)
 					{
-						Muffle((Action)delegate
+						Muffle(delegate
 						{
 							throw new ActivityException(ExcelError.Uknown, ex.Message);
 						});
@@ -91,7 +91,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 					Log(R.ActivityXreatingWorkbook, new object[1] { excelConstructs.Workbook });
 					if (!workbookExist && File.Exists(binder.RWorkbook))
 					{
-						Muffle((Action)delegate
+						Muffle(delegate
 						{
 							throw new ActivityException(ExcelError.UnableToCreateExistingFile, R.FileExist);
 						});
@@ -103,7 +103,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 					}
 					catch (Exception ex)
 					{
-						Muffle((Action)delegate
+						Muffle(delegate
 						{
 							throw new ActivityException(ExcelError.UnableToCreateFile, ex.Message);
 						});
@@ -129,7 +129,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelClosingConstructs.Overwrite = binder.WorkbookExistOverwrite;
 				if (File.Exists(binder.SaveFile) && !workbookExistOverwrite)
 				{
-					Muffle((Action)delegate
+					Muffle(delegate
 					{
 						throw new ActivityException(ExcelError.UnableToCreateExistingFile, R.FileExist);
 					});

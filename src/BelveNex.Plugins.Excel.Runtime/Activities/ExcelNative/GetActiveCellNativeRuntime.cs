@@ -13,8 +13,8 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			GetActiveCellNativeBinder getActiveCellNativeBinder = (GetActiveCellNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			GetActiveCellNativeBinder getActiveCellNativeBinder = (GetActiveCellNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
 			bool isTemp = false;
 			if (getActiveCellNativeBinder.TypeWorksheet == WorksheetType.Temp)
@@ -42,9 +42,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				ValidateVariable(getActiveCellNativeBinder.RResultCellRightColumn);
 				break;
 			}
-			if (((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (getActiveCellNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder);
+				excelNativeClient = GetExcelBaseClient(getActiveCellNativeBinder);
 			}
 			else
 			{
@@ -90,9 +90,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				UpdateVariable(getActiveCellNativeBinder.RResultCellRightColumn, excelNativeClient.GetActivateLowerRightCellColumnByPosition(worksheet, isTemp));
 				break;
 			}
-			if (((ExcelNativeSessionBinder)(object)getActiveCellNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (getActiveCellNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)getActiveCellNativeBinder);
+				CloseExcelClientBase(excelNativeClient, getActiveCellNativeBinder);
 			}
 			base.Progress = 90;
 		}

@@ -12,12 +12,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			GetActiveWorksheetNativeBinder getActiveWorksheetNativeBinder = (GetActiveWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
+			GetActiveWorksheetNativeBinder getActiveWorksheetNativeBinder = (GetActiveWorksheetNativeBinder)args.Binder;
+			string sessionName = args.SessionName;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)getActiveWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (getActiveWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)getActiveWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(getActiveWorksheetNativeBinder);
 			}
 			else
 			{
@@ -39,9 +39,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				ValidateVariable(rResultIndex);
 				UpdateVariable(rResultIndex, excelNativeClient.GetActiveWorksheetIndex());
 			}
-			if (((ExcelNativeSessionBinder)(object)getActiveWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (getActiveWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)getActiveWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, getActiveWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

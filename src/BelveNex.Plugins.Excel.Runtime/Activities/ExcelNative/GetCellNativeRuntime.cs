@@ -20,9 +20,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
         /// <param name="args"></param>
         protected override void ExecuteStep(ExecuteArgs args)
         {
-            var sessionName = ((RuntimeEventArgs)args).SessionName;
+            var sessionName = args.SessionName;
             //取得動作自訂類型物件資料
-            var binder = (GetCellNativeBinder)((RuntimeEventArgs)args).Binder;
+            var binder = (GetCellNativeBinder)args.Binder;
             //建立操作類別
             ExcelNativeClient nativeClient = null;
             var returnValue = string.Empty;

@@ -14,12 +14,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			HideUnhideWorksheetNativeBinder hideUnhideWorksheetNativeBinder = (HideUnhideWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			HideUnhideWorksheetNativeBinder hideUnhideWorksheetNativeBinder = (HideUnhideWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (hideUnhideWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(hideUnhideWorksheetNativeBinder);
 			}
 			else
 			{
@@ -41,9 +41,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
 			}
 			PumpMessages();
-			if (((ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (hideUnhideWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)hideUnhideWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, hideUnhideWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

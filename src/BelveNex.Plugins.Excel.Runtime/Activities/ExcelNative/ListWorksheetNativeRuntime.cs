@@ -15,12 +15,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			ListWorksheetNativeBinder listWorksheetNativeBinder = (ListWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			ListWorksheetNativeBinder listWorksheetNativeBinder = (ListWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (listWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(listWorksheetNativeBinder);
 			}
 			else
 			{
@@ -35,9 +35,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			PumpMessages();
 			base.Progress = 70;
 			CreateDataset(rDataset, dataSet);
-			if (((ExcelNativeSessionBinder)(object)listWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (listWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)listWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, listWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

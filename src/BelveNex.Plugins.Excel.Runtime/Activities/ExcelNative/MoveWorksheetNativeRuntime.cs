@@ -14,12 +14,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			MoveWorksheetNativeBinder moveWorksheetNative = (MoveWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			MoveWorksheetNativeBinder moveWorksheetNative = (MoveWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (moveWorksheetNative.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)moveWorksheetNative);
+				excelNativeClient = GetExcelBaseClient(moveWorksheetNative);
 			}
 			else
 			{
@@ -36,15 +36,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, text);
 			}
-			catch when (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			catch when (moveWorksheetNative.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
 				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
 				throw;
 			}
 			PumpMessages();
-			if (((ExcelNativeSessionBinder)(object)moveWorksheetNative).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (moveWorksheetNative.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)moveWorksheetNative);
+				CloseExcelClientBase(excelNativeClient, moveWorksheetNative);
 			}
 			base.Progress = 90;
 		}

@@ -14,12 +14,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			RemoveWorksheetNativeBinder removeWorksheetNativeBinder = (RemoveWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			RemoveWorksheetNativeBinder removeWorksheetNativeBinder = (RemoveWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (removeWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(removeWorksheetNativeBinder);
 			}
 			else
 			{
@@ -32,15 +32,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				excelNativeClient.RemoveWorksheet(removeWorksheetNativeBinder.RWorkbookSheet);
 			}
-			catch when (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			catch when (removeWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
 				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
 				throw;
 			}
 			PumpMessages();
-			if (((ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (removeWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)removeWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, removeWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

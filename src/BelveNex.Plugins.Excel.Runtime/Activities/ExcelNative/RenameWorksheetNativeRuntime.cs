@@ -14,12 +14,12 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 	{
 		protected override void ExecuteStep(ExecuteArgs args)
 		{
-			string sessionName = ((RuntimeEventArgs)(object)args).SessionName;
-			RenameWorksheetNativeBinder renameWorksheetNativeBinder = (RenameWorksheetNativeBinder)((RuntimeEventArgs)(object)args).Binder;
+			string sessionName = args.SessionName;
+			RenameWorksheetNativeBinder renameWorksheetNativeBinder = (RenameWorksheetNativeBinder)args.Binder;
 			ExcelNativeClient excelNativeClient = null;
-			if (((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (renameWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				excelNativeClient = GetExcelBaseClient((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder);
+				excelNativeClient = GetExcelBaseClient(renameWorksheetNativeBinder);
 			}
 			else
 			{
@@ -36,15 +36,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			{
 				excelNativeClient.RenameWorksheet(renameWorksheetNativeBinder.RWorkbookSheet, renameWorksheetNativeBinder.RWorkbookSheetNewName);
 			}
-			catch when (((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			catch when (renameWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
 				excelNativeClient.CloseWorkBook(new ExcelClosingConstructs());
 				throw;
 			}
 			PumpMessages();
-			if (((ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder).ResourceTypeConnection == ResourceTypeConnection.Base)
+			if (renameWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{
-				CloseExcelClientBase(excelNativeClient, (ExcelNativeSessionBinder)(object)renameWorksheetNativeBinder);
+				CloseExcelClientBase(excelNativeClient, renameWorksheetNativeBinder);
 			}
 			base.Progress = 90;
 		}

@@ -20,9 +20,9 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
         protected override void ExecuteStep(ExecuteArgs args)
         {
             //取得應用程式Session
-            var sessionName = ((RuntimeEventArgs)args).SessionName;
+            var sessionName = args.SessionName;
             //取得動作自訂類型物件資料
-            var binder = (SetCellNativeBinder)((RuntimeEventArgs)args).Binder;
+            var binder = (SetCellNativeBinder)args.Binder;
             var value = binder.ResultNewValue;
             var clear = binder.SetterType == SetterType.Value && string.IsNullOrEmpty(value);
             var dataset = binder.SetterType == SetterType.Dataset ? binder.RDataset : string.Empty;
