@@ -55,13 +55,11 @@ namespace BelveNex.Plugins.Excel.Runtime
 
         protected ExcelBase GetExcelBase(ExcelConstructs server)
         {
-            ExcelBase result;
             ExcelBase excelClient = null;
             try
             {
                 excelClient = new BelveNex.Plugins.Excel.ExcelClient.ExcelClient(server);
                 excelClient.OpenWorkBook();
-                result = excelClient;
             }
             catch (Exception ex)
             {
@@ -69,20 +67,17 @@ namespace BelveNex.Plugins.Excel.Runtime
                 {
                     throw new ActivityException(ExcelError.OpenWorkbookFailed, ex.Message);
                 });
-                result = excelClient;
             }
-            return result;
+            return excelClient;
         }
 
         protected ExcelBase GetExcelBaseCreate(ExcelConstructs server)
         {
-            ExcelBase result;
             ExcelBase excelClient = null;
             try
             {
                 excelClient = new BelveNex.Plugins.Excel.ExcelClient.ExcelClient(server);
                 excelClient.CreateWorkBook();
-                result = excelClient;
             }
             catch (Exception ex)
             {
@@ -90,9 +85,8 @@ namespace BelveNex.Plugins.Excel.Runtime
                 {
                     throw new ActivityException(ExcelError.CreateWorkbookFailed, ex.Message);
                 });
-                result = excelClient;
             }
-            return result;
+            return excelClient;
         }
 
         protected ExcelBase GetExcelBaseClient(SessionBinder binder)
@@ -142,7 +136,6 @@ namespace BelveNex.Plugins.Excel.Runtime
                     case Connection.CreateNew:
 
 
-                        string workbookTemplate = binder.WorkbookTemplate;
                         bool workbookExist = binder.WorkbookExist;
 
                         ExcelConstructs serverConstructCreate = new ExcelConstructs();

@@ -14,10 +14,8 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 	{
 		protected override void ExecuteStep(BelveNex.Plugins.Runtime.ExecuteArgs args)
 		{
-			var parameters = ((BelveNex.Plugins.Runtime.RuntimeEventArgs)args).Parameters;
 			var binder = (BelveNex.Plugins.Excel.Binders.Excel.ConnectWorkbookBinder)args.Binder;
 			BelveNex.Plugins.Excel.Actions.ExcelAction.CheckForExcelInstallation();
-			var flag = binder.Invisible;
 			var sessionName = args.SessionName;
 			Execute(binder, sessionName);
 		}
@@ -61,7 +59,6 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 					break;
 				case Connection.CreateNew:
 					{
-						string workbookTemplate = binder.WorkbookTemplate;
 						bool workbookExist = binder.WorkbookExist;
 						ExcelConstructs serverConstructCreate = new ExcelConstructs
 						{

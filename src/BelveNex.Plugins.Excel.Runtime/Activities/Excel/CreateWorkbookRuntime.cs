@@ -16,10 +16,6 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
             AmlParam parameters = ((RuntimeEventArgs)args).Parameters;
             CreateWorkbookBinder binder = (CreateWorkbookBinder)args.Binder;
             ExcelAction.CheckForExcelInstallation();
-            string workbook = binder.RWorkbook;
-            string workbookTemplate = binder.WorkbookTemplate;
-            bool visible = binder.Invisible;
-            bool overwrite = binder.WorkbookExist;
             string sessionName = base.GetSessionName(parameters);
             ExcelConstructs server = this.GetExcelServerCreate(args);
             base.Log(R.ActivityXreatingWorkbook, new object[]

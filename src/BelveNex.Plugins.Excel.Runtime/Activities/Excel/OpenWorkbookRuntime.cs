@@ -18,7 +18,6 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
             OpenWorkbookBinder binder = (OpenWorkbookBinder)args.Binder;
             ExcelAction.CheckForExcelInstallation();
             string workbook = binder.RWorkbook;
-            bool visible = binder.Invisible;
             if (!File.Exists(workbook))
             {
                 throw new ActivityException(ExcelError.FileNotFound, R.FileNotFind);

@@ -80,7 +80,6 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				}
 				case Connection.Create:
 				{
-					string workbookTemplate = binder.WorkbookTemplate;
 					bool workbookExist = binder.WorkbookExist;
 					ExcelConstructs excelConstructs = new ExcelConstructs();
 					excelConstructs.Workbook = binder.RWorkbook;

@@ -24,8 +24,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			}
 			else
 			{
-				object session = GetSession(sessionName);
-				excelNativeClient = (session as ExcelNativeClient);
+				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
 			string rDataset = listWorksheetNativeBinder.RDataset;

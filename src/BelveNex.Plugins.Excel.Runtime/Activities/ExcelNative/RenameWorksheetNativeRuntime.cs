@@ -23,8 +23,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			}
 			else
 			{
-				object session = GetSession(sessionName);
-				excelNativeClient = (session as ExcelNativeClient);
+				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
 			Log(R.ActivityRenameworksheet, new object[2]
