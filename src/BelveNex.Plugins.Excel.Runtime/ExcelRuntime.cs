@@ -113,10 +113,7 @@ namespace BelveNex.Plugins.Excel.Runtime
                         server.OpenPassword = binder.OpenPassword;
                         server.ModifyPassword = binder.ModifyPassword;
 
-                        Log(R.ActivityOpeningWorkbook, new object[]
-                        {
-                            server.Workbook
-                        });
+                        Log(R.ActivityOpeningWorkbook, server.Workbook);
 
                         try
                         {
@@ -143,10 +140,7 @@ namespace BelveNex.Plugins.Excel.Runtime
                         serverConstructCreate.WorkookTemplet = binder.WorkbookTemplate;
                         serverConstructCreate.Isvisible = binder.Invisible;
                         serverConstructCreate.Overwrite = binder.WorkbookExist;
-                        Log(R.ActivityXreatingWorkbook, new object[]
-                        {
-                            serverConstructCreate.Workbook
-                        });
+                        Log(R.ActivityXreatingWorkbook, serverConstructCreate.Workbook);
 
 
                         if (!workbookExist)
@@ -182,10 +176,7 @@ namespace BelveNex.Plugins.Excel.Runtime
         protected void CloseExcelClientBase(ExcelBase excelClientBase, SessionBinder binder)
         {
             string workbook = excelClientBase.Server.Workbook;
-            Log(R.ActivityClosingWorkbook, new object[]
-            {
-                workbook
-            });
+            Log(R.ActivityClosingWorkbook, workbook);
             ExcelClosingConstructs excelClosing = new ExcelClosingConstructs();
             excelClosing.Workbook = workbook;
             excelClosing.ExcelEndSessionSave = binder.ExcelEndSessionSave;

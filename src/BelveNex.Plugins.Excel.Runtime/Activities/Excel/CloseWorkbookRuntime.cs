@@ -36,7 +36,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 				}
 			}
 			base.Progress = 30;
-			Log(R.ActivityClosingWorkbook, new object[1] { workbook });
+			Log(R.ActivityClosingWorkbook, workbook);
 			try
 			{
 				excelBase.CloseWorkBook(excelClosing);

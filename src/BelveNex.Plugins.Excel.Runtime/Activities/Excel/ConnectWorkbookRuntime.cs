@@ -39,7 +39,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 						OpenPassword = binder.OpenPassword,
 						ModifyPassword = binder.ModifyPassword
 					};
-					base.Log(R.ActivityOpeningWorkbook, new object[1] { server.Workbook });
+					base.Log(R.ActivityOpeningWorkbook, server.Workbook);
 					base.Progress = 30;
 					try
 					{
@@ -67,7 +67,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 							Isvisible = binder.Invisible,
 							Overwrite = binder.WorkbookExist
 						};
-						base.Log(R.ActivityXreatingWorkbook, new object[1] { serverConstructCreate.Workbook });
+						base.Log(R.ActivityXreatingWorkbook, serverConstructCreate.Workbook);
 						base.Progress = 30;
 						string extension = Path.GetExtension(serverConstructCreate.Workbook);
 						if (string.IsNullOrEmpty(extension))

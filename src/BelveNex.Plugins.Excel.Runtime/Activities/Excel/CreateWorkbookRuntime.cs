@@ -18,10 +18,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
             ExcelAction.CheckForExcelInstallation();
             string sessionName = base.GetSessionName(parameters);
             ExcelConstructs server = this.GetExcelServerCreate(args);
-            base.Log(R.ActivityXreatingWorkbook, new object[]
-			{
-				server.Workbook
-			});
+            base.Log(R.ActivityXreatingWorkbook, server.Workbook);
             base.Progress = 30;
             ExcelBase excelBase = this.GetExcelBaseCreate(server);
             base.Progress = 60;

@@ -25,10 +25,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 
             string sessionName = base.GetSessionName(parameters);
             ExcelConstructs server = this.GetExcelServer(args);
-            base.Log(R.ActivityOpeningWorkbook, new object[]
-			{
-				server.Workbook
-			});
+            base.Log(R.ActivityOpeningWorkbook, server.Workbook);
             base.Progress = 30;
             ExcelBase excelBase = this.GetExcelBase(server);
             base.Progress = 60;

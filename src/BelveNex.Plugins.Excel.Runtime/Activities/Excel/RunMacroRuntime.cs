@@ -48,7 +48,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
 				Workbook = workbook,
 				Isvisible = binder.Invisible
 			};
-			Log(R.ActivityOpeningWorkbook, new object[1] { server.Workbook });
+			Log(R.ActivityOpeningWorkbook, server.Workbook);
 			try
 			{
 				excelBase = new ExcelClient(server);

@@ -26,11 +26,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
-			Log(R.ActivityCopyworksheet, new object[2]
-			{
-				copyWorksheetNativeBinder.RWorkbookSheetSource,
-				copyWorksheetNativeBinder.RWorkbookSheetDestination
-			});
+			Log(R.ActivityCopyworksheet, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);
 			try
 			{
 				excelNativeClient.CopyWorksheet(copyWorksheetNativeBinder.CopyWorkSheetType, copyWorksheetNativeBinder.SourceWorkbook, copyWorksheetNativeBinder.RWorkbookSheetSource, copyWorksheetNativeBinder.RWorkbookSheetDestination);

@@ -63,7 +63,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 					ExcelConstructs excelConstructs = new ExcelConstructs();
 					excelConstructs.Workbook = binder.RWorkbook;
 					excelConstructs.OpenPassword = binder.OpenPassword;
-					Log(R.ActivityOpeningWorkbook, new object[1] { excelConstructs.Workbook });
+					Log(R.ActivityOpeningWorkbook, excelConstructs.Workbook);
 					try
 					{
 						result = new ExcelNativeClient(excelConstructs);
@@ -87,7 +87,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 					excelConstructs.TemplatePassword = binder.TemplatePassword;
 					excelConstructs.Overwrite = binder.WorkbookExist;
 					excelConstructs.ConnectionType = binder.ConnectionType;
-					Log(R.ActivityXreatingWorkbook, new object[1] { excelConstructs.Workbook });
+					Log(R.ActivityXreatingWorkbook, excelConstructs.Workbook);
 					if (!workbookExist && File.Exists(binder.RWorkbook))
 					{
 						Muffle(delegate
@@ -117,7 +117,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 		protected void CloseExcelClientBase(ExcelNativeClient excelNativeClient, ExcelNativeSessionBinder binder)
 		{
 			string workbook = excelNativeClient.Construct.Workbook;
-			Log(R.ActivityClosingWorkbook, new object[1] { workbook });
+			Log(R.ActivityClosingWorkbook, workbook);
 			ExcelClosingConstructs excelClosingConstructs = new ExcelClosingConstructs();
 			excelClosingConstructs.Workbook = workbook;
 			excelClosingConstructs.ExcelEndSessionSave = binder.ExcelEndSessionSave;

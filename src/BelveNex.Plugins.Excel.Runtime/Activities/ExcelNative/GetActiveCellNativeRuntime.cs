@@ -54,35 +54,21 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			switch (getActiveCellNativeBinder.CellTypeMode)
 			{
 			case CellType.Reference:
-				Log(R.ActivityGetActivatCellReference, new object[1] { getActiveCellNativeBinder.RResultCellReference });
+				Log(R.ActivityGetActivatCellReference, getActiveCellNativeBinder.RResultCellReference);
 				UpdateVariable(getActiveCellNativeBinder.RResultCellReference, excelNativeClient.GetActivateCellByReference(worksheet, isTemp));
 				break;
 			case CellType.Position:
-				Log(R.ActivityGetActivatCellPosition, new object[2]
-				{
-					getActiveCellNativeBinder.RResultCellRow,
-					getActiveCellNativeBinder.RResultCellColumn
-				});
+				Log(R.ActivityGetActivatCellPosition, getActiveCellNativeBinder.RResultCellRow, getActiveCellNativeBinder.RResultCellColumn);
 				UpdateVariable(getActiveCellNativeBinder.RResultCellRow, excelNativeClient.GetActivateCellRowByPosition(worksheet, isTemp));
 				UpdateVariable(getActiveCellNativeBinder.RResultCellColumn, excelNativeClient.GetActivateCellColumnByPosition(worksheet, isTemp));
 				break;
 			case CellType.Reference_Range:
-				Log(R.ActivityGetActivatRangeReference, new object[2]
-				{
-					getActiveCellNativeBinder.RResultCellLeft,
-					getActiveCellNativeBinder.RResultCellRight
-				});
+				Log(R.ActivityGetActivatRangeReference, getActiveCellNativeBinder.RResultCellLeft, getActiveCellNativeBinder.RResultCellRight);
 				UpdateVariable(getActiveCellNativeBinder.RResultCellLeft, excelNativeClient.GetActivateUpplerLeftCellByReference(worksheet, isTemp));
 				UpdateVariable(getActiveCellNativeBinder.RResultCellRight, excelNativeClient.GetActivateLowerRightCellByReference(worksheet, isTemp));
 				break;
 			case CellType.Position_Range:
-				Log(R.ActivityGetActivatRangePosition, new object[4]
-				{
-					getActiveCellNativeBinder.RResultCellLeftRow,
-					getActiveCellNativeBinder.RResultCellLeftColumn,
-					getActiveCellNativeBinder.RResultCellRightRow,
-					getActiveCellNativeBinder.RResultCellRightColumn
-				});
+				Log(R.ActivityGetActivatRangePosition, getActiveCellNativeBinder.RResultCellLeftRow, getActiveCellNativeBinder.RResultCellLeftColumn, getActiveCellNativeBinder.RResultCellRightRow, getActiveCellNativeBinder.RResultCellRightColumn);
 				UpdateVariable(getActiveCellNativeBinder.RResultCellLeftRow, excelNativeClient.GetActivateUpplerLeftCellRowByPosition(worksheet, isTemp));
 				UpdateVariable(getActiveCellNativeBinder.RResultCellLeftColumn, excelNativeClient.GetActivateUpplerLeftCellColumnByPosition(worksheet, isTemp));
 				UpdateVariable(getActiveCellNativeBinder.RResultCellRightRow, excelNativeClient.GetActivateLowerRightCellRowByPosition(worksheet, isTemp));

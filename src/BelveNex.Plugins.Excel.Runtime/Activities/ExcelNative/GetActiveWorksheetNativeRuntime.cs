@@ -27,14 +27,14 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			if (getActiveWorksheetNativeBinder.SetWorksheetVariable)
 			{
 				string rResultWorksheet = getActiveWorksheetNativeBinder.RResultWorksheet;
-				Log(R.ActivityActiveworksheetName, new object[1] { rResultWorksheet });
+				Log(R.ActivityActiveworksheetName, rResultWorksheet);
 				ValidateVariable(rResultWorksheet);
 				UpdateVariable(rResultWorksheet, excelNativeClient.GetActiveWorksheetName());
 			}
 			if (getActiveWorksheetNativeBinder.SetIndexVariable)
 			{
 				string rResultIndex = getActiveWorksheetNativeBinder.RResultIndex;
-				Log(R.ActivityActiveworksheetIndex, new object[1] { rResultIndex });
+				Log(R.ActivityActiveworksheetIndex, rResultIndex);
 				ValidateVariable(rResultIndex);
 				UpdateVariable(rResultIndex, excelNativeClient.GetActiveWorksheetIndex());
 			}

@@ -30,13 +30,13 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			if (hideUnhideWorksheetNativeBinder.Action == HideUnHideAction.Hide)
 			{
 				flag = true;
-				Log(R.ActivityHideworksheet, new object[1] { hideUnhideWorksheetNativeBinder.RWorkbookSheet });
+				Log(R.ActivityHideworksheet, hideUnhideWorksheetNativeBinder.RWorkbookSheet);
 				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
 			}
 			else
 			{
 				flag = false;
-				Log(R.ActivityUnHideworksheet, new object[1] { hideUnhideWorksheetNativeBinder.RWorkbookSheet });
+				Log(R.ActivityUnHideworksheet, hideUnhideWorksheetNativeBinder.RWorkbookSheet);
 				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
 			}
 			PumpMessages();

@@ -28,7 +28,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 			}
 			base.Progress = 60;
 			string rDataset = listWorksheetNativeBinder.RDataset;
-			Log(R.ActivityListworksheet, new object[1] { rDataset });
+			Log(R.ActivityListworksheet, rDataset);
 			BelveNex.Plugins.Types.DataSet dataSet = new BelveNex.Plugins.Types.DataSet(new string[4] { "WorksheetName", "WorksheetIndex", "IsActive", "IsVisible" });
 			dataSet = excelNativeClient.ListWorksheetinformation();
 			PumpMessages();

@@ -26,7 +26,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
-			Log(R.ActivityRemoveworksheet, new object[1] { removeWorksheetNativeBinder.RWorkbookSheet });
+			Log(R.ActivityRemoveworksheet, removeWorksheetNativeBinder.RWorkbookSheet);
 			try
 			{
 				excelNativeClient.RemoveWorksheet(removeWorksheetNativeBinder.RWorkbookSheet);

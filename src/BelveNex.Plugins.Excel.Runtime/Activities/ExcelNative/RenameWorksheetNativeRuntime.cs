@@ -26,11 +26,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
-			Log(R.ActivityRenameworksheet, new object[2]
-			{
-				renameWorksheetNativeBinder.RWorkbookSheet,
-				renameWorksheetNativeBinder.RWorkbookSheetNewName
-			});
+			Log(R.ActivityRenameworksheet, renameWorksheetNativeBinder.RWorkbookSheet, renameWorksheetNativeBinder.RWorkbookSheetNewName);
 			try
 			{
 				excelNativeClient.RenameWorksheet(renameWorksheetNativeBinder.RWorkbookSheet, renameWorksheetNativeBinder.RWorkbookSheetNewName);
