@@ -191,11 +191,11 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.Excel
                             }
                             else
                             {
-                                var value1 = excel.GetLastCellRowByPosition(worksheet, isFormula);
-                                var value2 = excel.GetLastCellColumnByPosition(worksheet, isFormula);
+                                var lastCellRow = excel.GetLastCellRowByPosition(worksheet, isFormula);
+                                var lastCellColumn = excel.GetLastCellColumnByPosition(worksheet, isFormula);
 
-                                lastRow = Convert.ToInt32(value1);
-                                lastColumn = Convert.ToInt32(value2);
+                                lastRow = Convert.ToInt32(lastCellRow);
+                                lastColumn = Convert.ToInt32(lastCellColumn);
                             }
 
                             if (!binder.FirstRowColumn)

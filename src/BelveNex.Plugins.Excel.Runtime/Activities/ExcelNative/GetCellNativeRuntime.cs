@@ -25,15 +25,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
             var binder = (GetCellNativeBinder)args.Binder;
             //建立操作類別
             ExcelNativeClient nativeClient = null;
-            var returnValue = string.Empty;
-            var returnValues = string.Empty;
+            var variable = string.Empty;
+            var datasetName = string.Empty;
             if ((binder.CellTypeMode == CellType.Reference) || (binder.CellTypeMode == CellType.Position))
             {
-                returnValue = binder.RResultWorksheetVariable;
+                variable = binder.RResultWorksheetVariable;
             }
             if ((binder.CellTypeMode == CellType.ReferenceDataset) || (binder.CellTypeMode == CellType.PositionDataset))
             {
-                returnValues = binder.RDataset;
+                datasetName = binder.RDataset;
             }
             bool specifiedWorksheet = false;
             if (binder.TypeWorksheet == WorksheetType.Specific)
@@ -58,16 +58,16 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                 switch (binder.CellTypeMode)
                 {
                     case CellType.Reference:
-                        Log(R.ActivitygetCellReference, binder.RResultCellReference, returnValue);
-                        var returnValue_0 = nativeClient.GetCellByReference(binder.RResultCellReference, worksheet, specifiedWorksheet, binder.CellValueType);
+                        Log(R.ActivitygetCellReference, binder.RResultCellReference, variable);
+                        var valueByReference = nativeClient.GetCellByReference(binder.RResultCellReference, worksheet, specifiedWorksheet, binder.CellValueType);
                         //回寫變數結果
-                        UpdateVariable(returnValue, returnValue_0);
+                        UpdateVariable(variable, valueByReference);
                         break;
                     case CellType.Position:
-                        Log(R.ActivityGetCellPosition, binder.ResultCellRow, binder.ResultCellColumn, returnValue);
-                        var returnValue_1 = nativeClient.GetCellByPosition(binder.RResultCellRow, binder.RResultCellColumn, worksheet, specifiedWorksheet, binder.CellValueType);
+                        Log(R.ActivityGetCellPosition, binder.ResultCellRow, binder.ResultCellColumn, variable);
+                        var valueByPosition = nativeClient.GetCellByPosition(binder.RResultCellRow, binder.RResultCellColumn, worksheet, specifiedWorksheet, binder.CellValueType);
                         //回寫變數結果
-                        UpdateVariable(returnValue, returnValue_1);
+                        UpdateVariable(variable, valueByPosition);
                         break;
                     case CellType.ReferenceDataset:
                         //生成Dataset物件
@@ -77,7 +77,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                         //開始位置(字串)
                         var reference_X = binder.RResultStartCell;
                         var reference_Y = string.Empty;
-                        Log(R.ActivityCellToDatasetReference, returnValues);
+                        Log(R.ActivityCellToDatasetReference, datasetName);
                         //結束及起始行列數
                         int ret_startRow = 1;
                         int ret_endRow = 1;
@@ -153,13 +153,13 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                             dataSet = nativeClient.GetCellColumnValueByPostion((ret_startRow + 1), ret_endRow, ret_startColumn, ret_endColumn, worksheet, specifiedWorksheet, dataSet);
                         }
                         //回寫Dataset值
-                        CreateDataset(returnValues, dataSet);
+                        CreateDataset(datasetName, dataSet);
                         break;
                     case CellType.PositionDataset:
                         //生成Dataset物件
-                        DataSet dataSet_1 = new DataSet();
+                        DataSet positionDataSet = new DataSet();
                         List<string> column_list = new List<string>();
-                        Log(R.ActivityCellToDatasetReference, returnValues);
+                        Log(R.ActivityCellToDatasetReference, datasetName);
                         //開始行列數
                         var StartRow = binder.RResultStartRow;
                         var EndRow = 1;
@@ -185,7 +185,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                             column_list = nativeClient.GetCellColumnByPosition(StartRow, EndRow, StartColumn, EndColumn, worksheet, specifiedWorksheet);
                             foreach (string column in column_list)
                             {
-                                dataSet_1.Columns.Add(column);
+                                positionDataSet.Columns.Add(column);
                             }
                         }
                         else
@@ -194,7 +194,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                             {
                                 //取得Excel第一格內容作為欄位名稱
                                 var column_value = nativeClient.GetCellByPosition(StartRow, StartColumn, worksheet, specifiedWorksheet, binder.CellValueType);
-                                dataSet_1.Columns.Add(column_value);
+                                positionDataSet.Columns.Add(column_value);
                             }
                             else
                             {
@@ -210,7 +210,7 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                                     }
                                     foreach (var name in columnName)
                                     {
-                                        dataSet_1.Columns.Add(name);
+                                        positionDataSet.Columns.Add(name);
 
                                     }
                                 }
@@ -220,15 +220,15 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                         if (!binder.FirstRowColumn)
                         {
                             //取得Excel欄位內容
-                            dataSet_1 = nativeClient.GetCellColumnValueByPostion(StartRow, EndRow, StartColumn, EndColumn, worksheet, specifiedWorksheet, dataSet_1);
+                            positionDataSet = nativeClient.GetCellColumnValueByPostion(StartRow, EndRow, StartColumn, EndColumn, worksheet, specifiedWorksheet, positionDataSet);
                         }
                         else
                         {
                             //取得Excel欄位內容
-                            dataSet_1 = nativeClient.GetCellColumnValueByPostion((StartRow + 1), EndRow, StartColumn, EndColumn, worksheet, specifiedWorksheet, dataSet_1);
+                            positionDataSet = nativeClient.GetCellColumnValueByPostion((StartRow + 1), EndRow, StartColumn, EndColumn, worksheet, specifiedWorksheet, positionDataSet);
                         }
                         //回寫Dataset值
-                        CreateDataset(returnValues, dataSet_1);
+                        CreateDataset(datasetName, positionDataSet);
                         break;
                 }
             }

@@ -26,18 +26,18 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
-			bool flag = true;
+			bool hide = true;
 			if (hideUnhideWorksheetNativeBinder.Action == HideUnHideAction.Hide)
 			{
-				flag = true;
+				hide = true;
 				Log(R.ActivityHideworksheet, hideUnhideWorksheetNativeBinder.RWorkbookSheet);
-				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
+				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, hide);
 			}
 			else
 			{
-				flag = false;
+				hide = false;
 				Log(R.ActivityUnHideworksheet, hideUnhideWorksheetNativeBinder.RWorkbookSheet);
-				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, flag);
+				excelNativeClient.HideUnHideWorksheet(hideUnhideWorksheetNativeBinder.RWorkbookSheet, hide);
 			}
 			PumpMessages();
 			if (hideUnhideWorksheetNativeBinder.ResourceTypeConnection == ResourceTypeConnection.Base)

@@ -26,14 +26,14 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
 				excelNativeClient = GetSession(sessionName) as ExcelNativeClient;
 			}
 			base.Progress = 60;
-			string text = string.Empty;
+			string destination = string.Empty;
 			if (moveWorksheetNative.MoveWorkSheetType == MoveWorkSheetType.toposition)
 			{
-				text = moveWorksheetNative.RWorkbookSheetDestination;
+				destination = moveWorksheetNative.RWorkbookSheetDestination;
 			}
 			try
 			{
-				excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, text);
+				excelNativeClient.MoveWorksheet(moveWorksheetNative.RWorkbookSheetSource, moveWorksheetNative.MoveWorkSheetType, destination);
 			}
 			catch when (moveWorksheetNative.ResourceTypeConnection == ResourceTypeConnection.Base)
 			{

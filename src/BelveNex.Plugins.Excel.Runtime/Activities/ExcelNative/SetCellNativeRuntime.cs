@@ -114,8 +114,8 @@ namespace BelveNex.Plugins.Excel.Runtime.Activities.ExcelNative
                             DataRow row = table.Rows[i];
                             for (int j = 0; j < row.ItemArray.Length; j++)
                             {
-                                string ch = ConvertResultObjectToString(row.ItemArray[j]);
-                                nativeClient.SetCellByPosition(ch, startRow + i, startColumn + j, worksheet, specifiedWorksheet, false);
+                                string cellValue = ConvertResultObjectToString(row.ItemArray[j]);
+                                nativeClient.SetCellByPosition(cellValue, startRow + i, startColumn + j, worksheet, specifiedWorksheet, false);
                             }
                         }
                     }
